@@ -162,9 +162,9 @@ public class BagWindow : MonoBehaviour {
 		} else {
 			List<string> idInfo = dataSet.readXML( dataSet.itemListXML,"id,"+nowItemID+",type");
 			
-			// Pocket items cannot be sent home, so their button is removed.
+			// Pocket items cannot be sent home, so their button is hidden.
 			if ( idInfo[0].Contains("pocket") == true ) {
-				Destroy(GameObject.Find("itemInfoWindow/itemInfoWindow_sub/button_toHome").gameObject);
+				GameObject.Find("itemInfoWindow/itemInfoWindow_sub/button_toHome").SetActive(false);
 			}
 			
 		}

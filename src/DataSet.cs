@@ -135,7 +135,12 @@ public partial class DataSet : MonoBehaviour {
 	}
 	
 	public void NeedToLoginGooglePop(){
-		GameObject.Find("RoomCenter").GetComponent<RoomCenter>().CreateQuestionPanel(gameObject,"LoginGPGS",120);
+		if(GameObject.Find("RoomCenter")){
+			GameObject.Find("RoomCenter").GetComponent<RoomCenter>().CreateQuestionPanel(gameObject,"LoginGPGS",120);
+		}
+		if(GameObject.Find("PlayCenter")){
+			GameObject.Find("PlayCenter").GetComponent<PlayCenter>().CreateQuestionPanel(gameObject,"LoginGPGS",120);
+		}
 	}
 	
 	private void ShowLeaderBoard(){

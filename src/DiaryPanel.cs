@@ -170,6 +170,7 @@ public class DiaryPanel : MonoBehaviour
 			this.roomCenter.CreateQuestionPanel (this.gameObject, "DeleteSaveFinal", 100);
 		} else {
 			this.playCenter.CreateQuestionPanel (this.gameObject, "DeleteSaveFinal", 100);
+			GameObject.Find ("questionPanel").GetComponent<QuestionPanel> ().playCenterResponseType = -1;
 		}
 		
 		// Puts the 1-based slot number into the prompt; the panel must already exist, so this has
@@ -278,9 +279,12 @@ public class DiaryPanel : MonoBehaviour
 			
 			this.dataSet.instSaveDataName = "saveData_" + this.nowLine;
 			
-			// Loading continues only through roomCenter, so this path needs the RoomCenter scene;
 			// tempString[2] names the scene to open.
-			this.roomCenter.OpenBlackPanel (tempString [2]);
+			if (GameObject.Find ("RoomCenter")) {
+				this.roomCenter.OpenBlackPanel (tempString [2]);
+			} else {
+				this.playCenter.MoveToScene (tempString [2]);
+			}
 		}
 	
 	}

@@ -216,7 +216,7 @@ public class EndingPanel : MonoBehaviour
 		if (this.plusCount > 9) {
 			if (PlayerPrefs.GetInt ("openQuiz") == 0) {
 				this.dataSet.PlaySound ("getSomething_1");
-				PlayerPrefs.GetInt ("newStarter", 0);
+				PlayerPrefs.SetInt ("newStarter", 0);
 				PlayerPrefs.SetInt ("openQuiz", 1);
 			}
 		}

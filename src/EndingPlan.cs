@@ -274,9 +274,8 @@ public class EndingPlan : MonoBehaviour {
                 prologueText[i] = textList[i].Split('^')[1];
             }
         }
-        // Integer division: 800/394 gives 2, so the scale only changes at whole multiples of 394
-        // px.
-        GameObject.Find("RightUpPanel/Panel").transform.localScale *= (Screen.width / 394);
+        // Scales the panel with screen width against a 394-pixel reference: 800 px gives 2.03.
+        GameObject.Find("RightUpPanel/Panel").transform.localScale *= (Screen.width / 394f);
         paperText = GameObject.Find("mainText").GetComponent<Text>();
         groupText = GameObject.Find("CenterPanel").GetComponent<CanvasGroup>();
         groupText.alpha = 0;

@@ -41,8 +41,7 @@ public class Event_anna_1 : MonoBehaviour {
 		dataSet = GameObject.Find ("DataSet").GetComponent<DataSet>();
 		fileName ="event_anna_1_"+dataSet.language;
 		
-		// The camera is looked up here rather than in SetEnvironment, because ShowEvent runs
-		// before SetEnvironment.
+		// The camera is looked up here rather than in SetEnvironment.
 		mainCamera=GameObject.Find ("mainCamera").gameObject;
 		playCenter=GameObject.Find("PlayCenter").GetComponent<PlayCenter>();
 		playerObj=GameObject.Find("player").gameObject;
@@ -58,10 +57,8 @@ public class Event_anna_1 : MonoBehaviour {
 			}
 		}
 		
-		ShowEvent();
-		// SetEnvironment runs after the first ShowEvent, so the first line must be a talk line; an
-		// event line at the start would use objList while it is still empty.
 		SetEnvironment ();
+		ShowEvent();
 
 	}
 	void CheckSkipTalk_component(){

@@ -344,6 +344,7 @@ public class Event_darkStoneCave_5 : MonoBehaviour
 			case 1:
 				dataSet.PlaySound("sword_1");
 				objList[1].GetComponent<Animation>().Play("swordOn");
+				subStep = 0;
 				eventStep++;
 				playCenter.ShowEmotionPop(objList[0], 1);
 				Invoke("ShowEvent", 3);
@@ -360,6 +361,7 @@ public class Event_darkStoneCave_5 : MonoBehaviour
 			case 1:
 				dataSet.PlaySound("sword_1");
 				objList[1].GetComponent<Animation>().Play("idle");
+				subStep = 0;
 				eventStep++;
 				Invoke("ShowEvent", 2);
 				break;

@@ -203,6 +203,7 @@ public class Event_eradicateDogs_1 : MonoBehaviour {
 	}
 
 	void CountHim() {
+		dataSet.fame -= 1;
 		playCenter.CloseWindow();
 		subStep = 0;
 		// Jumps to the script line for this choice; the index counts non-empty lines only.
@@ -285,7 +286,7 @@ public class Event_eradicateDogs_1 : MonoBehaviour {
             break;
           case 1:
             //犬たちのポップを出す
-            for(int i = 5; i < 10; i ++) {
+            for(int i = 5; i < 11; i ++) {
               playCenter.ShowEmotionPop(objList[i], 1);
             }
             MagicMotion(GameObject.Find("eventPoint_2").gameObject);

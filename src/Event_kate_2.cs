@@ -311,7 +311,7 @@ public class Event_kate_2 : MonoBehaviour {
 						subStep++;
 						break;
 					case 1:
-						dataSet.PlaySound("bg_battle_1");
+						dataSet.PlayBGMSound("bg_battle_1");
 						// The agent was turned off for the scripted walk and must be back on for
 						// the battle.
 						objList[0].GetComponent<NavMeshAgent>().enabled = true;

@@ -233,13 +233,11 @@ public class Event_pope_2 : MonoBehaviour {
 					Invoke("DoEvent",2f);
 					break;
 				case 1:
-					// Adds 20% of the current spellPoint, rounded down. The popup works out its
-					// figure again from the already raised value, so it shows about 20% of the new
-					// total, for example 100 → 120, shown as 24.
+					// Adds 20% of the current spellPoint, rounded down.
+					playCenter.ShowInfoPopWindow_r(55, "#power", Mathf.Floor(dataSet.spellPoint * 0.2f).ToString());
 					dataSet.spellPoint += Mathf.Floor(dataSet.spellPoint * 0.2f);
 					dataSet.nowHp = dataSet.maxHP;
 					dataSet.nowMp = dataSet.maxMP;
-					playCenter.ShowInfoPopWindow_r(55, "#power", Mathf.Floor(dataSet.spellPoint * 0.2f).ToString());
 					subStep++;
 					player.SetMPHPBar();
 					// Resetting to 0 makes the increment just above it have no effect.
@@ -306,9 +304,7 @@ public class Event_pope_2 : MonoBehaviour {
 						Instantiate (Resources.Load ("Magic/darkBurst") as GameObject, GameObject.Find ("darkPoint_"+j).transform.position, Quaternion.Euler(0,0,0));
 						GameObject EnemyObj = Instantiate (Resources.Load ("Play/warrior/warrior_18") as GameObject, GameObject.Find ("darkPoint_"+j).transform.position, Quaternion.Euler(0,180,0)) as GameObject;
 						objList.Add (EnemyObj);
-						// Uses a fixed index 5, the first dark warrior, on every pass of the loop.
-						// Step 5 plays "attack" on that one.
-						objList[5].GetComponent<Animation>()["attack"].speed = 2f;
+						EnemyObj.GetComponent<Animation>()["attack"].speed = 2f;
 						EnemyObj.name = "darkWarrior_"+j;
 						EnemyObj.GetComponent<Animation>().Play ("walk");
 						EnemyObj.AddComponent("NavMeshAgent");
@@ -621,7 +617,7 @@ public class Event_pope_2 : MonoBehaviour {
 				playCenter.nowEventPoint.GetComponent<FieldEvent>().warriorID = "warrior_58";
 				playCenter.nowEventPoint.GetComponent<FieldEvent>().SetWarrior();
 				playCenter.nowEventPoint.GetComponent<FieldEvent>().DoNextEvent();
-				GetComponent<Event_pope_1>().enabled = false;
+				GetComponent<Event_pope_2>().enabled = false;
 				break;
 		}
 	}

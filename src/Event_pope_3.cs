@@ -353,7 +353,7 @@ public class Event_pope_3 : MonoBehaviour {
 
                 // Hands control back to the map's event chain; this script is not destroyed here.
                 playCenter.nowEventPoint.GetComponent<FieldEvent>().DoNextEvent();
-                GetComponent<Event_pope_1>().enabled = false;
+                GetComponent<Event_pope_3>().enabled = false;
                 break;
         }
     }

@@ -515,19 +515,18 @@ public class Event_springEvent_3 : MonoBehaviour {
 				break;
 			case 4:
 				
-				// The spell point rises by 20% rounded down. The popup recomputes from the already
-				// raised value, so 100 becomes 120 while the popup shows 24.
-				dataSet.spellPoint +=  Mathf.Floor(dataSet.spellPoint* 0.2f);
+				// The spell point rises by 20% rounded down.
 				playCenter.ShowInfoPopWindow_r(55,"#power" , Mathf.Floor(dataSet.spellPoint* 0.2f).ToString());
+				dataSet.spellPoint +=  Mathf.Floor(dataSet.spellPoint* 0.2f);
 				
 				subStep ++;
 				Invoke ("DoEvent", 2f);
 				break;
 			case 5:
 				
-				// Same as for spell point: 50 becomes 60 and the popup shows 12.
-				dataSet.maxMP +=  Mathf.Floor(dataSet.maxMP* 0.2f);
+				// Same as for spell point: 50 becomes 60 and the popup shows 10.
 				playCenter.ShowInfoPopWindow_r(54,"#power" , Mathf.Floor(dataSet.maxMP* 0.2f).ToString());
+				dataSet.maxMP +=  Mathf.Floor(dataSet.maxMP* 0.2f);
 				
 				subStep ++;
 				Invoke ("DoEvent", 2f);

@@ -185,10 +185,9 @@ public class Event_springEvent_4 : MonoBehaviour {
 				Invoke ("DoEvent", 2.5f);
 				break;
 			case 1:
-				// The HP bonus is 30% rounded down. The popup uses the new value, so 100 becomes
-				// 130 while the popup shows 39.
-				dataSet.maxHP +=  Mathf.Floor(dataSet.maxHP* 0.3f);
+				// The HP bonus is 30% rounded down.
 				playCenter.ShowInfoPopWindow_r(53,"#power" , Mathf.Floor(dataSet.maxHP* 0.3f).ToString());
+				dataSet.maxHP +=  Mathf.Floor(dataSet.maxHP* 0.3f);
 				
 				subStep ++;
 				Invoke ("DoEvent", 2f);
@@ -197,10 +196,9 @@ public class Event_springEvent_4 : MonoBehaviour {
 				break;
 			case 2:
 				
-				// Attack rises by 50% rounded down. The popup reads the raised value, so 40
-				// becomes 60 while the popup shows 30.
-				dataSet.attackPoint +=  Mathf.Floor(dataSet.attackPoint* 0.5f);
+				// Attack rises by 50% rounded down.
 				playCenter.ShowInfoPopWindow_r(56,"#power" , Mathf.Floor(dataSet.attackPoint* 0.5f).ToString());
+				dataSet.attackPoint +=  Mathf.Floor(dataSet.attackPoint* 0.5f);
 
 				subStep ++;
 				Invoke ("DoEvent", 2f);

@@ -311,6 +311,7 @@ public class Event_uglyBird_king_after : MonoBehaviour {
 				objList [0].transform.rotation = playerObj.transform.rotation;
 				playerObj.GetComponent<Player_play> ().SetBird ();
 				subStep++;
+				eventStep++;
 				// Substep 2 runs on a later "event:5" line, reached once this call shows the talk
 				// lines in between.
 				ShowEvent ();
@@ -321,7 +322,7 @@ public class Event_uglyBird_king_after : MonoBehaviour {
 					Destroy (birdList [i]);
 				}
 				objList [0].transform.rotation = playerObj.transform.rotation;
-				objList[1].GetComponent<NavMeshAgent> ().enabled = true;
+				objList[0].GetComponent<NavMeshAgent> ().enabled = true;
 				// Progress flag 76 marks this scene as seen before handing off to the next field
 				// event.
 				dataSet.switchList [76] = true;

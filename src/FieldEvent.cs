@@ -280,7 +280,7 @@ public class FieldEvent : MonoBehaviour
                         // Skipping fast-forwards past every consecutive "talk" step, capped at 50
                         // steps so a long script cannot stall a frame. The first step that is not
                         // a talk is run, and only then is skip mode cleared.
-                        for (int index = 0; index < 50; ++index)
+                        for (int index = 0; index < 50 && this.step < this.myEvent.Length; ++index)
                         {
                             string[] strArray = this.myEvent[this.step].Split('>');
                             string str = strArray[0];
@@ -1178,7 +1178,6 @@ public class FieldEvent : MonoBehaviour
                     }
                     else
                     {
-                        this.obj.transform.LookAt(this.playerObj.transform.position);
                         this.musicConstant = false;
                     }
 
@@ -1202,7 +1201,7 @@ public class FieldEvent : MonoBehaviour
                     string[] strArray2 = strArray[1].Split(',');
                     for (int index = 0; index < strArray2.Length; ++index)
                     {
-                        if (this.dataSet.CountBagItem(strArray[1]) == 0)
+                        if (this.dataSet.CountBagItem(strArray2[index]) == 0)
                         {
                             flag = false;
                             break;
@@ -1219,7 +1218,11 @@ public class FieldEvent : MonoBehaviour
                     }
                     else
                     {
-                        this.dataSet.RemoveBagItem(strArray[1], 1);
+                        for (int index = 0; index < strArray2.Length; ++index)
+                        {
+                            this.dataSet.RemoveBagItem(strArray2[index], 1);
+                        }
+
                         this.DoNextEvent();
                     }
                     break;

@@ -34,9 +34,7 @@ public class HouseEnt : MonoBehaviour {
 				playCenter.movingCheck=false;
 				playCenter.eventing=true;
 				playCenter.CreateQuestionPanel(gameObject,"GoToHome",30);
-				// The question panel is assumed to be at index 0, so the list must be empty when
-				// it is created.
-				playCenter.panelList[0].GetComponent<QuestionPanel>().playCenterResponseType=-1;	
+				playCenter.panelList[playCenter.panelList.Count-1].GetComponent<QuestionPanel>().playCenterResponseType=-1;	
 			}
 			else
 			{

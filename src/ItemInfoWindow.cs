@@ -317,9 +317,9 @@ public class ItemInfoWindow : MonoBehaviour {
 				// The slot index is the number after the first '-'; a filled slot has its old
 				// value given to AddItem before being replaced.
 				string[] equipType = ss[0].Split('-');
-				if ( dataSet.equipList[ int.Parse(equipType[1]) ] != "none" ) { dataSet.AddItem( ss[0] ); }
-				dataSet.equipList[ int.Parse(equipType[1]) ] = ss[0];
-				dataSet.RemoveBagItem( ss[0] , 1);
+				if ( dataSet.equipList[ int.Parse(equipType[1]) ] != "none" ) { dataSet.AddItem( dataSet.equipList[ int.Parse(equipType[1]) ] ); }
+				dataSet.equipList[ int.Parse(equipType[1]) ] = bag.nowItemID;
+				dataSet.RemoveBagItem( bag.nowItemID , 1);
 			}
 
 			if ( aff == false ) {

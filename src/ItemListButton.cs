@@ -247,7 +247,6 @@ public class ItemListButton : MonoBehaviour {
 					if (dataSet.nowHp > dataSet.maxHP) {
 						dataSet.nowHp = dataSet.maxHP;
 					}
-					roomCenter.SetHPMPBar ();
 					dataSet.RemoveItem (id, 1);
 					if (type.Contains ("portion_mp")) {
 						dataSet.nowMp += power;
@@ -258,6 +257,7 @@ public class ItemListButton : MonoBehaviour {
 					} else {
 						roomCenter.ShowInfoPopWindow(21);
 					}
+					roomCenter.SetHPMPBar ();
 					GameObject.Find ("infoPopText").GetComponent<Text> ().text = GameObject.Find ("infoPopText").GetComponent<Text> ().text.Replace ("#power", power.ToString ());
 					GameObject.Find ("myBagPanel").SendMessage ("ShowList");
 				}

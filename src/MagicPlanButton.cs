@@ -32,9 +32,10 @@ public class MagicPlanButton : MonoBehaviour {
 	void ShowInfo () {
 		if (magicPanel.nowInfoButton != this.gameObject) {
 			oriID = myID.Split ('_') [0];
-			if(startOption){
+			if(!startOption){
 				dataSet = GameObject.Find("DataSet").GetComponent<DataSet>();
 				type = magicInfo[2];
+				myPosNum = int.Parse(magicInfo[1]);
 			}
 			startOption = true;
 			GameObject.Find ("patternInfoText_name").GetComponent<Text> ().text = magicInfo [7];

@@ -301,14 +301,14 @@ public class MyBagPanel : MonoBehaviour {
 		}
 		for (int j = 0; j < showingList.Count; j++) 
 		{ 
-			GameObject button1 = Object.Instantiate (Resources.Load ("UIPanel/Buttons/itemListButton")as GameObject, iniPos, Quaternion.identity)as GameObject;
-			button1.transform.SetParent (contentsPanel.transform);
-			float row = Mathf.Floor (section / 3.0f);
-			button1.GetComponent<RectTransform> ().anchoredPosition = iniPos + new Vector2 (90.0f * (section % 3), (-90.0f * row + 45.0f * y - t));
 			string s = showingList [j].Split ('_') [0];
 			// Ids containing "m#" get no button and do not advance section, so the grid stays
 			// packed, but myButtonNum still holds j, the index into showingList.
 			if (s.Contains("m#")==false) {
+				GameObject button1 = Object.Instantiate (Resources.Load ("UIPanel/Buttons/itemListButton")as GameObject, iniPos, Quaternion.identity)as GameObject;
+				button1.transform.SetParent (contentsPanel.transform);
+				float row = Mathf.Floor (section / 3.0f);
+				button1.GetComponent<RectTransform> ().anchoredPosition = iniPos + new Vector2 (90.0f * (section % 3), (-90.0f * row + 45.0f * y - t));
 				button1.transform.Find ("Image").GetComponent<Image> ().sprite = Resources.Load ("Item/itemSprite_" + s.ToString (), typeof(Sprite))as Sprite;
 				button1.GetComponent<ItemListButton> ().id = s.ToString ();
 				button1.GetComponent<ItemListButton> ().kinds = "item";

@@ -1707,11 +1707,13 @@ public class PlayCenter : MonoBehaviour {
 		}else{
 			nowMiniTalkBox.transform.Find("miniTalkBox/box").GetComponent<RectTransform>().sizeDelta = new Vector2(textWidth+25f,55f);
 			// Short lines are shifted right so a narrow bubble sits beside the head: 0.2 below
-			// width 80, 0.1 below 100. Widths from 100 to 150 keep the previous offset.
+			// width 80, 0.1 below 100. Widths from 100 to 150 get no offset.
 			if(textWidth < 80){
 				miniTalkSubPosition = new Vector3(0.2f,0,0);
 			}else if(textWidth < 100){
 				miniTalkSubPosition = new Vector3(0.1f,0,0);
+			}else{
+				miniTalkSubPosition = new Vector3(0,0,0);
 			}
 		}
 		
@@ -1756,6 +1758,8 @@ public class PlayCenter : MonoBehaviour {
 					miniTalkSubPosition = new Vector3(0.2f,0,0);
 				}else if(textWidth < 100){
 					miniTalkSubPosition = new Vector3(0.1f,0,0);
+				}else{
+					miniTalkSubPosition = new Vector3(0,0,0);
 				}
 			}
 			

@@ -453,9 +453,10 @@ public class Player_play : MonoBehaviour {
 	/// back after 0.5 s. A hero already at 0 HP ignores them.
 	/// </summary>
 	void OnParticleCollision() {
-		if(dataSet.nowHp>0f){
+		if(dataSet.nowHp>0f&&registeredDamage>0f){
 			dataSet.PlaySound(registeredSound);
 			GetDamage(registeredDamage);
+			registeredDamage=0f;
 			Invoke("EnemyEndTurn",0.5f);
 		}
 	}
@@ -543,6 +544,7 @@ public class Player_play : MonoBehaviour {
 		animal.GetComponent<Animation>().Play("run");
 
 		warriorObj=playCenter.nowEventPoint.GetComponent<FieldEvent>().obj;
+		attackDestination=(transform.position+4f*warriorObj.transform.position)/5f;
 
 		animalDash=true;
 	}
@@ -838,7 +840,7 @@ public class Player_play : MonoBehaviour {
 		if(!missed){
 		
 		//def+animaldef+skillupdef
-		float lDam=p-Mathf.Floor(def+skillUpDef+animalUpDef
+		float lDam=p-Mathf.Floor(dataSet.def+skillUpDef+animalUpDef
 		                         +dataSet.readConStat(dataSet.def));
 		// Weak hits still hurt: anything under 3 becomes 1 or 2, since the int Random.Range
 		// excludes its maximum.

@@ -57,8 +57,8 @@ public class ProloguePlan : MonoBehaviour {
 				prologueText [a] = texts2 [a].Split ('^') [1];
 			}
 		}
-		// Screen.width/394 is integer division, so widths below 394 give scale 0.
-		GameObject.Find ("RightUpPanel/Panel").transform.localScale *= (float)(Screen.width/394);
+		// Scales the panel with screen width against a 394-pixel reference.
+		GameObject.Find ("RightUpPanel/Panel").transform.localScale *= Screen.width/394f;
 		paperText = GameObject.Find ("mainText").GetComponent<Text> ();
 		groupText = GameObject.Find ("CenterPanel").GetComponent<CanvasGroup> ();
 		mainImage = GameObject.Find ("eventImagePlan").GetComponent<Transform> ();

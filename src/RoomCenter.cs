@@ -169,6 +169,7 @@ public class RoomCenter : MonoBehaviour
                         //전사와 만나기전에 성을 공략가능해진 경우
                         dataSet.worldEventPart = 2;
                         GameObject.Find("DataSet").GetComponent<WorldEvent>().nowEventStep = 127;
+                        GameObject.Find("DataSet").GetComponent<WorldEvent>().SetEventFile();
                         dataSet.switchList[42] = true;
                     }
                     else
@@ -186,6 +187,7 @@ public class RoomCenter : MonoBehaviour
                         {
                             dataSet.worldEventPart = 2;
                             GameObject.Find("DataSet").GetComponent<WorldEvent>().nowEventStep = 127;
+                            GameObject.Find("DataSet").GetComponent<WorldEvent>().SetEventFile();
                             dataSet.switchList[42] = true;
                         }
                     }

@@ -8,6 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public class SaveServer: MonoBehaviour
 {
+		public string serverURL = "https://saves.example/saveFiles.php";
 		string saveID;
 		string upProcessing = "UpLoad";
 		string downProcessing = "DownLoad";
@@ -63,7 +64,7 @@ public class SaveServer: MonoBehaviour
 						{
 								form.AddField("datas", saveDatas + endingList);
 
-								WWW www = new WWW("https://saves.example/saveFiles.php", form);
+								WWW www = new WWW(serverURL, form);
 								yield return www;
 								
 								if (www.text.Trim() == "ok") processing = "Successed Upload! Please remember ID & PASS!";
@@ -87,7 +88,7 @@ public class SaveServer: MonoBehaviour
 				form.AddField("savePASS", input_pass.text);
 
 				processing = "Now Downloading... Please wait....";
-				WWW www = new WWW("https://saves.example/saveFiles.php", form);
+				WWW www = new WWW(serverURL, form);
 				yield return www;
 		
 				// Only a reply containing "magicBook" is accepted. It must hold at least 30 "*"

@@ -305,7 +305,7 @@ public class SportPanel : MonoBehaviour
 		
 		/// <summary>
 		/// Checks and charges health, then mana, then applies time and stat gains. If mana is
-		/// short, health already taken is not refunded.
+		/// short, health already taken is given back.
 		/// </summary>
 		bool SetResult()
 		{
@@ -326,7 +326,7 @@ public class SportPanel : MonoBehaviour
 						{
 								dataSet.nowMp -= Mathf.Floor(dataSet.maxMP * float.Parse(sportInfo[1]));
 						}
-						else { enough = false; }
+						else { enough = false; if (sportInfo[0] != "-") dataSet.nowHp += Mathf.Floor(dataSet.maxHP * float.Parse(sportInfo[0])); }
 				}
 		
 				if (enough == true)

@@ -130,9 +130,8 @@ public class SwitchBlockArea : MonoBehaviour {
 		
 			bool allSwitchOk = true;
 			int findFitNum = -1;
-			// allSwitchOk is never reset between entries, so once one entry fails, later ones
-			// cannot match either.
 			for (int a=0;a<targetSwitchNum.Length;a++) {
+				allSwitchOk = true;
 				if(targetSwitchNum[a].Length>0){
 				string[] numStrings = targetSwitchNum[a].Split(',');
 				for(int b = 0; b < numStrings.Length;b++){

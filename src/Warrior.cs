@@ -431,7 +431,7 @@ public class Warrior : MonoBehaviour {
 					if(battlePatternNum==0){
 						power = dataSet.attackPoint;
 						magicAttack = false;
-						battlePatternNum++;
+						battlePatternNum=2;
 					}else{
 						power = dataSet.spellPoint*1.5f;
 						magicAttack = true;
@@ -547,7 +547,7 @@ public class Warrior : MonoBehaviour {
 				targetWarrior.GetComponent<Warrior>().registeredDamage=myPower;
 				targetWarrior.GetComponent<Warrior>().registeredSound="explosion_3";
 			} else {
-				player.registeredDamage=myPower;
+				player.registeredDamage=power;
 				player.registeredSound="explosion_3";
 			}
 			Invoke ("IdleMotion", 0.5f);	

@@ -1,0 +1,4 @@
+public enum AchievementType {
+	ClearScenario1,
+	PlayTime
+}
