@@ -17,7 +17,8 @@ public class Graphic : Behaviour {
 public class MaskableGraphic : Graphic {}
 
 public class Text : MaskableGraphic {
-	public string text = "";
+	string content = "";
+	public string text { get { return content; } set { content = value ?? ""; } }
 	public int fontSize = 14;
 	public HorizontalWrapMode horizontalOverflow;
 	public VerticalWrapMode verticalOverflow;

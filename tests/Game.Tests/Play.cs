@@ -15,7 +15,7 @@ public abstract class Play : IDisposable {
 		PlayerPrefs.DeleteAll();
 		Screen.width = 800; Screen.height = 480;
 	}
-	public void Dispose() { Engine.Reset(); }
+	public virtual void Dispose() { Engine.Reset(); }
 
 	// The object every scene holds, as Host/Program.cs makes it.
 	protected static DataSet NewDataSet() {
