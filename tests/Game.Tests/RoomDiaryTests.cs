@@ -1,0 +1,158 @@
+// Issue 5: the failed-event check in the room; the diary load, its delete prompt and the sign-in prompt in a field scene;
+// the prologue and ending panels on a narrow screen; the quiz opened from the ending list.
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class RoomDiaryTests : Play {
+	// A prefab at a Resources path: types for the root, then "child/path" followed by its types.
+	static void Prefab(string path, params object[] spec) {
+		string root = path.Substring(path.LastIndexOf('/') + 1);
+		GameObject g = Obj(root, spec.TakeWhile(s => s is Type).Cast<Type>().ToArray());
+		for (int i = 0; i < spec.Length; i++)
+			if (spec[i] is string child) Obj(root + "/" + child, spec.Skip(i + 1).TakeWhile(s => s is Type).Cast<Type>().ToArray());
+		Engine.AddPrefab(path, g);
+	}
+
+	// A started game in a field scene: what PlayCenter's Awake and the hero's SetStart look up.
+	static PlayCenter Field(DataSet dataSet) {
+		dataSet.noMapName = true;
+		foreach (string name in new[] { "MainPanel", "centerPos", "Canvas", "iniPos", "mapNameBack" }) Obj(name);
+		foreach (string name in new[] { "mapName", "goldBar/goldCount", "battle_hpText", "battle_mpText" }) Obj(name, typeof(Text));
+		Obj("hpBar", typeof(Slider)); Obj("mpBar", typeof(Slider));
+		Prefab("UIPanel/Play_RightUpPanel", "button_pause", typeof(ButtonBasic), typeof(Button));
+		Prefab("UIPanel/Play_BattleWindow", "button_cInfo", typeof(ButtonBasic), typeof(Button), "Panel", typeof(Animator));
+		Prefab("UIPanel/Play_StatusWindow", "Panel/button_bag", typeof(ButtonBasic), typeof(Button), "Panel/button_toHome", typeof(ButtonBasic), typeof(Button),
+			"Panel/button_tent", typeof(ButtonBasic), typeof(Button), "Panel/button_history", typeof(ButtonBasic), typeof(Button), "Panel/button_minimap", typeof(ButtonBasic), typeof(Button));
+		Prefab("Play/fieldPlayer", typeof(NavMeshAgent), typeof(Animator), "body", typeof(MeshRenderer), "mainCamera", typeof(Camera), "smog", typeof(ParticleSystem), "Bip001");
+		Prefab("Play/minimapCamera", typeof(Camera), "direction/plan_1x1");
+		foreach (string panel in new[] { "questionPanel", "questionPanel_diary" })
+			Prefab("UIPanel/Room/" + panel, typeof(QuestionPanel), "questionPanel_sub", typeof(Animator), "questionPanel_sub/questionText", typeof(Text), "diaryTitleText/Text", typeof(Text));
+		return Obj("PlayCenter", typeof(PlayCenter)).GetComponent<PlayCenter>();
+	}
+
+	// The diary window as the diaryPanel prefab holds it, with its slot button prefab.
+	static GameObject Diary() {
+		Prefab("UIPanel/Buttons/button_diary", typeof(ButtonBasic), "Text", typeof(Text), "button_delete", typeof(ButtonBasic), typeof(Button));
+		GameObject diary = Obj("diaryPanel", typeof(DiaryPanel));
+		Obj("diaryPanel/rectPanel"); Obj("diaryPanel/diaryBackImage", typeof(Image)); Obj("diaryPanel/infoText_diary", typeof(Text));
+		Obj("diaryPanel/button_closeDiaryPanel", typeof(ButtonBasic)); Obj("diaryPanel/Image_diaryPaper", typeof(ButtonBasic));
+		return diary;
+	}
+
+	// A game started and moved to the level, with the fade panel and popup every scene instantiates.
+	static DataSet StartedGame(string level) {
+		DataSet dataSet = NewDataSet();
+		Application.LoadLevel(level);
+		Engine.Frame();
+		dataSet.ResetData();
+		Prefab("UIPanel/blackPanel", typeof(BlackScreenPanel), typeof(Image));
+		Prefab("UIPanel/infoPopWindow", "infoPopWindow/infoPopText", typeof(Text));
+		return dataSet;
+	}
+
+	// A scene of the title side (Title, Prologue, Ending: titleMode on) with what RoomCenter's Start looks up there.
+	static DataSet TitleSide(string level) {
+		DataSet dataSet = StartedGame(level);
+		dataSet.titleMode = true;
+		Prefab("UIPanel/rogoPanel");
+		Obj("mainCamera", typeof(Camera)); Obj("Canvas"); Obj("RoomCenter", typeof(RoomCenter));
+		foreach (string name in new[] { "TextPanel", "RightUpPanel/Panel", "button_start" }) Obj(name);
+		Obj("CenterPanel", typeof(CanvasGroup)); Obj("mainText", typeof(Text));
+		return dataSet;
+	}
+
+	[Fact]
+	public void AFailedWarriorEventMovesTheRoomToThePartTwoScript() {
+		DataSet dataSet = StartedGame("Room");
+		RoomCenter room = Obj("RoomCenter", typeof(RoomCenter)).GetComponent<RoomCenter>();
+		SetField(room, "dataSet", dataSet);
+		dataSet.myAnimals.Add("warrior_9");
+		room.SendMessage("CheckFailedEvent");
+		WorldEvent worldEvent = dataSet.GetComponent<WorldEvent>();
+		Assert.Equal(2, dataSet.worldEventPart);
+		Assert.Equal(127, worldEvent.nowEventStep);
+		Assert.Equal("homeReady=nowHome", worldEvent.nowWorldEvent.ElementAtOrDefault(127));
+		NoErrors();
+	}
+
+	[Fact]
+	public void LoadingADiarySlotInAFieldOpensTheSavedScene() {
+		DataSet dataSet = StartedGame("Field_forest_2");
+		dataSet.SaveNow(1);
+		Application.LoadLevel("Field_village");
+		Engine.Frame();
+		Field(dataSet);
+		GameObject diary = Diary();
+		diary.GetComponent<DiaryPanel>().loading = true;
+		Engine.Frame();
+		diary.SendMessage("SaveNow", 1);
+		GameObject.Find("questionPanel").SendMessage("GoOutside");
+		Assert.Equal("saveData_1", dataSet.instSaveDataName);
+		Engine.RunFor(3);
+		Assert.Equal("Field_forest_2", Application.loadedLevelName);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AnsweringNoToADeleteInAFieldClosesThePromptThroughPlayCenter() {
+		DataSet dataSet = StartedGame("Field_village");
+		dataSet.SaveNow(1);
+		PlayCenter playCenter = Field(dataSet);
+		GameObject diary = Diary();
+		Engine.Frame();
+		diary.SendMessage("DeleteSave", 1);
+		GameObject.Find("questionPanel").SendMessage("CloseWindow");
+		Assert.Empty(playCenter.panelList);
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheLeaderboardWithoutSignInAsksToSignInFromAField() {
+		DataSet dataSet = StartedGame("Field_village");
+		Field(dataSet);
+		Engine.Frame();
+		dataSet.gameObject.SendMessage("ShowLeaderBoard");
+		NoErrors();
+		Assert.Equal("LoginGPGS", GameObject.Find("questionPanel").GetComponent<QuestionPanel>().functionName);
+	}
+
+	[Fact]
+	public void ThePrologueScalesItsCornerPanelOnANarrowScreen() {
+		TitleSide("Prologue");
+		Obj("button_skip"); Obj("eventImagePlan"); Obj("prologuePlan", typeof(ProloguePlan));
+		Screen.width = 300;
+		Engine.Frame();
+		Assert.Equal(300 / 394f, GameObject.Find("RightUpPanel/Panel").transform.localScale.x, 4);
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheEndingScalesItsCornerPanelOnANarrowScreen() {
+		TitleSide("Ending");
+		Obj("CenterPanel2"); Obj("RogoPlan"); Obj("rogo", typeof(CanvasGroup)); Obj("endingPlan_sub_runa", typeof(MeshRenderer));
+		Obj("button_start", typeof(CanvasGroup), typeof(Button)); Obj("button_continue", typeof(CanvasGroup), typeof(Button));
+		Obj("endingPlan", typeof(MeshRenderer), typeof(EndingPlan));
+		Screen.width = 300;
+		Engine.Frame();
+		Assert.Equal(300 / 394f, GameObject.Find("RightUpPanel/Panel").transform.localScale.x, 4);
+		NoErrors();
+	}
+
+	[Fact]
+	public void TappingTheEndingListTenTimesOpensTheQuizForANewPlayer() {
+		TitleSide("Title");
+		Prefab("UIPanel/Buttons/button_ending", typeof(ButtonBasic), typeof(Button), "Text", typeof(Text), "button_quest", typeof(ButtonBasic));
+		GameObject panel = Diary();
+		panel.GetComponent<DiaryPanel>().enabled = false;
+		panel.AddComponent<EndingPanel>();
+		Engine.Frame();
+		Assert.Equal(1, PlayerPrefs.GetInt("newStarter"));
+		for (int i = 0; i < 10; i++) panel.SendMessage("CountPlus");
+		Assert.Equal(1, PlayerPrefs.GetInt("openQuiz"));
+		Assert.Equal(0, PlayerPrefs.GetInt("newStarter"));
+		NoErrors();
+	}
+}
