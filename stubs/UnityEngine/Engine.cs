@@ -35,7 +35,7 @@ public static class Engine {
 	}
 
 	// Puts a prefab where Resources.Load finds it, as the project's assets would hold it.
-	public static void AddPrefab(string path, GameObject prefab) { Scene.Remove(prefab); prefab.asset = true; Assets[path + "|" + typeof(GameObject)] = prefab; }
+	public static void AddPrefab(string path, GameObject prefab) { foreach (Transform t in prefab.GetComponentsInChildren<Transform>(true)) Scene.Remove(t.gameObject); prefab.asset = true; Assets[path + "|" + typeof(GameObject)] = prefab; }
 
 	public static void Run(int frames) { for (int i = 0; i < frames; i++) Frame(); }
 	public static void RunFor(float seconds) { float end = Time.time + seconds; while (Time.time < end) Frame(); }
