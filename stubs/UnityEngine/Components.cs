@@ -9,7 +9,6 @@ public class Collider : Component {
 	public bool enabled = true;
 	public bool isTrigger;
 	public Vector3 center;
-	public Collider collider => this;
 	internal Vector3 WorldCenter => transform.TransformPoint(center);
 	internal virtual float Size => 0.5f;
 	internal float Reach { get { Vector3 s = transform.lossyScale; return Size * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }

@@ -161,7 +161,7 @@ public static class Engine {
 	}
 
 	static bool EngineType(Type t) => t.Assembly == typeof(Engine).Assembly;
-	static bool Serialized(FieldInfo f) => !f.IsStatic && !f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true) || EngineType(f.DeclaringType));
+	static bool Serialized(FieldInfo f) => !f.IsStatic && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true) || EngineType(f.DeclaringType));
 	static IEnumerable<FieldInfo> Fields(Type t) {
 		for (Type b = t; b != typeof(MonoBehaviour) && b != typeof(Behaviour) && b != typeof(Component) && b != typeof(Transform) && b != typeof(Object) && b != null; b = b.BaseType)
 			foreach (FieldInfo f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
