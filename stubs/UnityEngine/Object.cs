@@ -105,8 +105,9 @@ public sealed class GameObject : Object {
 	public void SendMessage(string method) => SendMessage(method, null, SendMessageOptions.RequireReceiver);
 	public void SendMessage(string method, object value) => SendMessage(method, value, SendMessageOptions.RequireReceiver);
 	public void SendMessage(string method, SendMessageOptions options) => SendMessage(method, null, options);
+	// As in Unity, an inactive object receives no messages.
 	public void SendMessage(string method, object value, SendMessageOptions options) {
-		if (!Engine.Send(this, method, value, value != null) && options == SendMessageOptions.RequireReceiver)
+		if (activeInHierarchy && !Engine.Send(this, method, value, value != null) && options == SendMessageOptions.RequireReceiver)
 			Debug.Log("SendMessage " + method + " has no receiver! (" + name + ")");
 	}
 	public void BroadcastMessage(string method) { SendMessage(method, null, SendMessageOptions.DontRequireReceiver); foreach (Transform c in transform.children.ToList()) c.gameObject.BroadcastMessage(method); }
