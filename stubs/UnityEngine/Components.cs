@@ -30,24 +30,18 @@ public struct RaycastHit {
 	public Vector3 point;
 }
 
-public enum ForceMode { Force, Impulse, VelocityChange, Acceleration }
 public class Rigidbody : Component {
 	public Vector3 velocity;
 	public bool isKinematic, useGravity = true, freezeRotation;
-	public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
-	public void AddForce(Vector3 force, ForceMode mode) { velocity += force; }
 }
 
 public class Texture : Object {}
-public class Texture2D : Texture {}
 public class Sprite : Object {}
-public class Shader : Object { public static Shader Find(string name) => new Shader { name = name }; }
 public class Material : Object {
 	public Color color = Color.white;
 	public Texture mainTexture;
-	public Shader shader;
 	public Material() {}
-	public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; name = source.name; }
+	public Material(Material source) { color = source.color; mainTexture = source.mainTexture; name = source.name; }
 	public void SetTexture(string property, Texture value) { if (property == "_MainTex") mainTexture = value; }
 }
 
@@ -63,15 +57,11 @@ public class Renderer : Component {
 	public Material[] materials { get { return new[] { material }; } set { if (value.Length > 0) material = value[0]; } }
 }
 public class MeshRenderer : Renderer {}
-public class SkinnedMeshRenderer : Renderer {}
-public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
 
 public class Projector : Behaviour { public Material material; public float orthographicSize = 1, fieldOfView = 60, farClipPlane = 100; }
 
 public class Light : Behaviour {
 	public float intensity = 1;
-	public float range = 10;
-	public Color color = Color.white;
 }
 
 public class Camera : Behaviour {
@@ -93,20 +83,18 @@ public class Camera : Behaviour {
 public class AudioClip : Object { public float length; }
 public class AudioSource : Behaviour {
 	public AudioClip clip;
-	public float volume = 1, pitch = 1;
-	public bool loop, mute, playOnAwake = true;
+	public float volume = 1;
+	public bool loop;
 	public bool isPlaying { get; private set; }
 	public AudioClip lastOneShot;
 	public void Play() { isPlaying = true; }
 	public void Stop() { isPlaying = false; }
-	public void Pause() { isPlaying = false; }
 	public void PlayOneShot(AudioClip c) { lastOneShot = c; }
-	public void PlayOneShot(AudioClip c, float volumeScale) { lastOneShot = c; }
 }
 
 public class AnimationClip : Object {}
 public class AnimationState {
-	public float speed = 1, time, normalizedTime;
+	public float speed = 1;
 	public string name;
 	public static implicit operator bool(AnimationState s) => s != null;
 }
@@ -119,68 +107,41 @@ public class Animation : Behaviour {
 	public bool Play(string name) { playing = name; return true; }
 	public void CrossFade(string name) { playing = name; }
 	public void CrossFade(string name, float fadeLength) { playing = name; }
-	public bool IsPlaying(string name) => playing == name;
 	public void Stop() { playing = null; }
 }
 
-public struct AnimatorStateInfo {
-	internal string state;
-	public float normalizedTime;
-	public bool IsName(string name) => state == name;
-}
 public class Animator : Behaviour {
 	public float speed = 1;
 	public string state;
-	readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 	public void Play(string name) { state = name; }
 	public void Play(string name, int layer) { state = name; }
 	public void Play(string name, int layer, float normalizedTime) { state = name; }
 	public void CrossFade(string name, float duration) { state = name; }
 	public void CrossFade(string name, float duration, int layer) { state = name; }
 	public bool IsInTransition(int layer) => false;
-	public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = state };
-	public void SetBool(string name, bool value) { parameters[name] = value; }
-	public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
-	public void SetTrigger(string name) { parameters[name] = true; }
-	public void SetInteger(string name, int value) { parameters[name] = value; }
-	public void SetFloat(string name, float value) { parameters[name] = value; }
 }
 
 public class ParticleSystem : Component {
-	public float startSize = 1, startLifetime = 5, startDelay, time, emissionRate = 10, startSpeed = 5, playbackSpeed = 1;
-	public bool enableEmission = true, loop = true;
-	public Color startColor = Color.white;
+	public float startSize = 1, startLifetime = 5, startDelay, time;
+	public bool enableEmission = true;
 	public bool isPlaying { get; private set; }
 	public void Play() { isPlaying = true; }
 	public void Stop() { isPlaying = false; }
-	public void Clear() {}
-	public void Emit(int count) {}
 }
 public class ParticleEmitter : Component {
-	public Vector3 worldVelocity, localVelocity;
-	public bool emit = true;
-	public float minSize, maxSize, minEnergy, maxEnergy;
+	public Vector3 worldVelocity;
 }
 
 // No nav mesh: the agent walks straight to its destination at its speed.
 public class NavMeshAgent : Behaviour {
-	public float speed = 3.5f, angularSpeed = 120, acceleration = 8, stoppingDistance, radius = 0.5f, height = 2, baseOffset;
-	public bool updateRotation = true, autoBraking = true;
-	public int avoidancePriority = 50;
+	public float speed = 3.5f, angularSpeed = 120, acceleration = 8, stoppingDistance, radius = 0.5f, height = 2;
 	[NonSerialized] bool hasPath, stopped;
 	Vector3 target;
 	public Vector3 destination { get { return hasPath ? target : transform.position; } set { target = value; hasPath = true; stopped = false; } }
-	public bool SetDestination(Vector3 t) { destination = t; return true; }
 	public float remainingDistance => hasPath ? Vector3.Distance(transform.position, target) : 0;
 	public Vector3 velocity { get; set; }
 	public Vector3 desiredVelocity => velocity;
-	public bool hasPathPending => false;
-	public bool pathPending => false;
 	public void Stop() { stopped = true; }
-	public void Stop(bool stopUpdates) { stopped = true; }
-	public void Resume() { stopped = false; }
-	public void ResetPath() { hasPath = false; }
-	public void Warp(Vector3 p) { transform.position = p; hasPath = false; }
 	internal void Move(float dt) {
 		if (!hasPath || stopped || remainingDistance <= stoppingDistance) { velocity = Vector3.zero; return; }
 		Vector3 from = transform.position, to = Vector3.MoveTowards(from, target, speed * dt);
@@ -188,15 +149,12 @@ public class NavMeshAgent : Behaviour {
 		velocity = (to - from) / dt;
 		transform.position = to;
 		Vector3 flat = new Vector3(to.x - from.x, 0, to.z - from.z);
-		if (updateRotation && flat.sqrMagnitude > 1e-8f) transform.rotation = Quaternion.LookRotation(flat);
+		if (flat.sqrMagnitude > 1e-8f) transform.rotation = Quaternion.LookRotation(flat);
 	}
 }
 
 public class CanvasGroup : Component {
 	public float alpha = 1;
-	public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
+	public bool interactable = true;
 }
-public class Canvas : Behaviour { public float scaleFactor = 1; }
-public class GUIText : Behaviour { public string text = ""; }
-public class GUITexture : Behaviour { public Texture texture; public Color color = Color.white; }
 }

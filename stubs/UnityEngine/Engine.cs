@@ -13,7 +13,6 @@ public static class Engine {
 	internal static readonly List<GameObject> Scene = new List<GameObject>();
 	public static float FrameTime = 0.02f;
 	public static string ResourcesPath = "Resources";
-	public static bool Echo;
 	public static readonly List<string> Log = new List<string>();
 	public static readonly List<Exception> Errors = new List<Exception>();
 
@@ -23,8 +22,6 @@ public static class Engine {
 	static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 	internal static string PendingLevel;
 	internal static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
-
-	public static IEnumerable<GameObject> Objects => Scene.ToList();
 
 	// Empties the scene and the queues, and starts time again; PlayerPrefs are left as they are.
 	public static void Reset() {

@@ -21,12 +21,9 @@ public struct Vector3 {
 	public void Normalize() { this = normalized; }
 	public static Vector3 Normalize(Vector3 v) => v.normalized;
 	public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-	public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 	public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 	public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-	public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 	public static Vector3 MoveTowards(Vector3 a, Vector3 b, float d) { Vector3 v = b - a; float m = v.magnitude; return m <= d || m == 0 ? b : a + v / m * d; }
-	public static float Angle(Vector3 a, Vector3 b) { float d = a.magnitude * b.magnitude; return d < 1e-15f ? 0 : (float)(Math.Acos(Mathf.Clamp(Dot(a, b) / d, -1, 1)) * Mathf.Rad2Deg); }
 	public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 	public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 	public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
@@ -49,7 +46,6 @@ public struct Vector2 {
 	public static Vector2 one => new Vector2(1, 1);
 	public float magnitude => (float)Math.Sqrt(x * x + y * y);
 	public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-	public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 	public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 	public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
 	public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
@@ -73,10 +69,6 @@ public struct Quaternion {
 	// Unity's order: z first, then x, then y.
 	public static Quaternion Euler(float x, float y, float z) => Axis(y, 1) * Axis(x, 0) * Axis(z, 2);
 	public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
-	public static Quaternion AngleAxis(float deg, Vector3 axis) {
-		axis = axis.normalized; double h = deg * Mathf.Deg2Rad / 2; float s = (float)Math.Sin(h);
-		return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
-	}
 	public Vector3 eulerAngles {
 		get {
 			float sx = Mathf.Clamp(2 * (w * x - y * z), -1, 1);
@@ -103,20 +95,6 @@ public struct Quaternion {
 	}
 	public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 	public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-	public static float Angle(Quaternion a, Quaternion b) => (float)(Math.Acos(Math.Min(Math.Abs(Dot(a, b)), 1)) * 2 * Mathf.Rad2Deg);
-	public static Quaternion Slerp(Quaternion a, Quaternion b, float t) {
-		t = Mathf.Clamp01(t); float d = Dot(a, b);
-		if (d < 0) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-		if (d > 0.9995f) return Lerp(a, b, t);
-		double th = Math.Acos(d), sn = Math.Sin(th); float wa = (float)(Math.Sin((1 - t) * th) / sn), wb = (float)(Math.Sin(t * th) / sn);
-		return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-	}
-	public static Quaternion Lerp(Quaternion a, Quaternion b, float t) {
-		t = Mathf.Clamp01(t); if (Dot(a, b) < 0) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-		Quaternion q = new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t);
-		float m = (float)Math.Sqrt(Dot(q, q)); return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-	}
-	public static Quaternion RotateTowards(Quaternion a, Quaternion b, float maxDeg) { float ang = Angle(a, b); return ang == 0 ? b : Slerp(a, b, Math.Min(1, maxDeg / ang)); }
 	public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
 		a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
 		a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
@@ -141,11 +119,7 @@ public struct Color {
 	public static Color red => new Color(1, 0, 0, 1);
 	public static Color green => new Color(0, 1, 0, 1);
 	public static Color blue => new Color(0, 0, 1, 1);
-	public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
-	public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
-	public static Color grey => gray;
 	public static Color clear => new Color(0, 0, 0, 0);
-	public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
 	public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
 	public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
 	public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
@@ -170,40 +144,20 @@ public static class Mathf {
 	public const float PI = (float)Math.PI;
 	public const float Deg2Rad = PI / 180f;
 	public const float Rad2Deg = 180f / PI;
-	public const float Infinity = float.PositiveInfinity;
 	public static float Floor(float f) => (float)Math.Floor(f);
 	public static float Ceil(float f) => (float)Math.Ceiling(f);
 	public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
-	public static int FloorToInt(float f) => (int)Math.Floor(f);
-	public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-	public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
 	public static float Abs(float f) => Math.Abs(f);
 	public static int Abs(int i) => Math.Abs(i);
-	public static float Min(float a, float b) => a < b ? a : b;
-	public static int Min(int a, int b) => a < b ? a : b;
-	public static float Max(float a, float b) => a > b ? a : b;
-	public static int Max(int a, int b) => a > b ? a : b;
 	public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-	public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
-	public static float Clamp01(float v) => Clamp(v, 0, 1);
-	public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-	public static float MoveTowards(float a, float b, float d) => Math.Abs(b - a) <= d ? b : a + Math.Sign(b - a) * d;
-	public static float Sin(float f) => (float)Math.Sin(f);
-	public static float Cos(float f) => (float)Math.Cos(f);
-	public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-	public static float Sqrt(float f) => (float)Math.Sqrt(f);
-	public static float Pow(float f, float p) => (float)Math.Pow(f, p);
 	public static float Sign(float f) => f >= 0 ? 1 : -1;
-	public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), 1E-45f * 8);
 }
 
-// Seeded once, so runs repeat; a test may set seed.
+// Seeded once, so runs repeat.
 public static class Random {
-	static System.Random rng = new System.Random(0);
-	public static int seed { set { rng = new System.Random(value); } }
+	static readonly System.Random rng = new System.Random(0);
 	public static float value => (float)rng.NextDouble();
 	public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
 	public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
-	public static Vector3 insideUnitSphere { get { Vector3 v; do { v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); } while (v.sqrMagnitude > 1); return v; } }
 }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine {
 
 [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute {}
 [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute {}
-[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) {} }
 
 public class MonoBehaviour : Behaviour {
 	internal bool awoken, started;
@@ -21,22 +20,11 @@ public class MonoBehaviour : Behaviour {
 	public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
 
 	public Coroutine StartCoroutine(IEnumerator routine) {
-		Routine r = new Routine(this, routine, null);
+		Routine r = new Routine(this, routine);
 		r.Step();
 		if (!r.done) Engine.Routines.Add(r);
 		return new Coroutine { routine = r };
 	}
-	public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-	public Coroutine StartCoroutine(string methodName, object value) {
-		System.Reflection.MethodInfo m = GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-		IEnumerator e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-		Coroutine c = StartCoroutine(e);
-		c.routine.method = methodName;
-		return c;
-	}
-	public void StopCoroutine(string methodName) { foreach (Routine r in Engine.Routines.Where(r => r.owner == this && r.method == methodName)) r.done = true; }
-	public void StopCoroutine(IEnumerator routine) { foreach (Routine r in Engine.Routines.Where(r => r.owner == this && r.stack.Contains(routine))) r.done = true; }
-	public void StopCoroutine(Coroutine routine) { routine.routine.done = true; }
 	public void StopAllCoroutines() { foreach (Routine r in Engine.Routines.Where(r => r.owner == this)) r.done = true; }
 
 	public static void print(object message) => Debug.Log(message);
@@ -45,19 +33,16 @@ public class MonoBehaviour : Behaviour {
 public class YieldInstruction {}
 public sealed class Coroutine : YieldInstruction { internal Routine routine; }
 public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-public sealed class WaitForEndOfFrame : YieldInstruction {}
-public sealed class WaitForFixedUpdate : YieldInstruction {}
 
 internal class Routine {
 	internal readonly MonoBehaviour owner;
 	internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-	internal string method;
 	internal bool done;
 	object waitFor;
 	float until;
 	int frame;
 
-	internal Routine(MonoBehaviour owner, IEnumerator e, string method) { this.owner = owner; stack.Push(e); this.method = method; }
+	internal Routine(MonoBehaviour owner, IEnumerator e) { this.owner = owner; stack.Push(e); }
 
 	internal bool Ready() {
 		switch (waitFor) {

@@ -8,8 +8,6 @@ using System.Linq;
 namespace UnityEngine {
 
 public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-public enum Space { World, Self }
-public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
 public class Object {
 	static int nextId;
@@ -18,8 +16,6 @@ public class Object {
 	internal bool destroyed;
 	string objName = "";
 	public virtual string name { get { return objName; } set { objName = value; } }
-	public int GetInstanceID() => id;
-	public HideFlags hideFlags;
 
 	internal static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 	public static implicit operator bool(Object o) => !IsNull(o);
@@ -31,17 +27,12 @@ public class Object {
 
 	public static void Destroy(Object obj) => Engine.Destroy(obj, 0);
 	public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
-	public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 	public static void DontDestroyOnLoad(Object obj) { GameObject go = obj as GameObject ?? (obj as Component)?.gameObject; if (go) go.transform.root.gameObject.keep = true; }
 	public static Object Instantiate(Object original) => Engine.Instantiate(original, null, null);
 	public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Instantiate(original, position, rotation);
 	public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, null);
 	public static Object FindObjectOfType(Type type) => Engine.Scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components).FirstOrDefault(c => type.IsInstanceOfType(c));
-	public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-	public static Object[] FindObjectsOfType(Type type) => Engine.Scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(c => type.IsInstanceOfType(c)).ToArray();
 }
-
-public enum HideFlags { None }
 
 public sealed class GameObject : Object {
 	internal readonly List<Component> components = new List<Component>();
@@ -63,8 +54,6 @@ public sealed class GameObject : Object {
 	public Transform transform => (Transform)components[0];
 	public bool activeSelf => selfActive;
 	public bool activeInHierarchy => selfActive && !asset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-	public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-	public bool CompareTag(string t) => tag == t;
 	public void SetActive(bool value) {
 		if (selfActive == value) return;
 		bool was = activeInHierarchy; selfActive = value;
@@ -75,7 +64,6 @@ public sealed class GameObject : Object {
 	public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c));
 	public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type);
 	public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-	public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 	public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 	public T[] GetComponentsInChildren<T>(bool includeInactive) {
 		List<T> list = new List<T>();
@@ -110,13 +98,9 @@ public sealed class GameObject : Object {
 		if (activeInHierarchy && !Engine.Send(this, method, value, value != null) && options == SendMessageOptions.RequireReceiver)
 			Debug.Log("SendMessage " + method + " has no receiver! (" + name + ")");
 	}
-	public void BroadcastMessage(string method) { SendMessage(method, null, SendMessageOptions.DontRequireReceiver); foreach (Transform c in transform.children.ToList()) c.gameObject.BroadcastMessage(method); }
 
 	public static GameObject Find(string name) => Engine.Find(name);
 	public static GameObject FindWithTag(string tag) => Engine.Scene.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-	public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-	public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Scene.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-	public static GameObject CreatePrimitive(PrimitiveType type) { GameObject g = new GameObject(type.ToString()); g.AddComponent<MeshRenderer>(); return g; }
 
 	public AudioSource audio => GetComponent<AudioSource>();
 	public Renderer renderer => GetComponent<Renderer>();
@@ -124,9 +108,6 @@ public sealed class GameObject : Object {
 	public Animation animation => GetComponent<Animation>();
 	public Rigidbody rigidbody => GetComponent<Rigidbody>();
 	public Collider collider => GetComponent<Collider>();
-	public Light light => GetComponent<Light>();
-	public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
-	public ParticleEmitter particleEmitter => GetComponent<ParticleEmitter>();
 }
 
 public class Component : Object {
@@ -135,28 +116,22 @@ public class Component : Object {
 	public Transform transform => go.transform;
 	public override string name { get { return go.name; } set { go.name = value; } }
 	public string tag { get { return go.tag; } set { go.tag = value; } }
-	public bool CompareTag(string t) => go.tag == t;
 	public T GetComponent<T>() => go.GetComponent<T>();
 	public Component GetComponent(Type type) => go.GetComponent(type);
 	public Component GetComponent(string type) => go.GetComponent(type);
 	public T[] GetComponents<T>() => go.GetComponents<T>();
-	public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 	public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 	public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
 	public void SendMessage(string method) => go.SendMessage(method);
 	public void SendMessage(string method, object value) => go.SendMessage(method, value);
 	public void SendMessage(string method, object value, SendMessageOptions options) => go.SendMessage(method, value, options);
 	public void SendMessage(string method, SendMessageOptions options) => go.SendMessage(method, options);
-	public void BroadcastMessage(string method) => go.BroadcastMessage(method);
 	public AudioSource audio => go.audio;
 	public Renderer renderer => go.renderer;
 	public Camera camera => go.camera;
 	public Animation animation => go.animation;
 	public Rigidbody rigidbody => go.rigidbody;
 	public Collider collider => go.collider;
-	public Light light => go.light;
-	public ParticleSystem particleSystem => go.particleSystem;
-	public ParticleEmitter particleEmitter => go.particleEmitter;
 }
 
 public class Behaviour : Component {
@@ -166,7 +141,6 @@ public class Behaviour : Component {
 		set { if (on == value) return; on = value; if (this is MonoBehaviour mb && go != null && go.activeInHierarchy && mb.awoken) Engine.Call(mb, value ? "OnEnable" : "OnDisable"); }
 	}
 	internal void SetEnabledQuietly(bool value) { on = value; }
-	public bool isActiveAndEnabled => on && go.activeInHierarchy;
 }
 
 public class Transform : Component, IEnumerable {
@@ -178,7 +152,6 @@ public class Transform : Component, IEnumerable {
 
 	public Transform parent { get { return parentT; } set { SetParent(value, true); } }
 	public Transform root => parentT == null ? this : parentT.root;
-	public int childCount => children.Count;
 	public Transform GetChild(int i) => children[i];
 	public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 	public void SetParent(Transform p) => SetParent(p, true);
@@ -195,18 +168,12 @@ public class Transform : Component, IEnumerable {
 		}
 		if (was != go.activeInHierarchy) Engine.ActiveChanged(go, go.activeInHierarchy);
 	}
-	public void DetachChildren() { foreach (Transform c in children.ToList()) c.SetParent(null); }
-	public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
-	public void SetAsLastSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Add(this); } }
-	public void SetAsFirstSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Insert(0, this); } }
-	public bool IsChildOf(Transform t) => this == t || (parentT != null && parentT.IsChildOf(t));
 
 	public Transform Find(string path) {
 		Transform t = this;
 		foreach (string part in path.Split('/')) { t = t.children.FirstOrDefault(c => c.name == part); if (t == null) return null; }
 		return t;
 	}
-	public Transform FindChild(string path) => Find(path);
 
 	public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
 	public Vector3 position {
@@ -218,7 +185,6 @@ public class Transform : Component, IEnumerable {
 		set { localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
 	}
 	public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-	public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 	public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 	public Vector3 right => rotation * Vector3.right;
 	public Vector3 up => rotation * Vector3.up;
@@ -229,14 +195,8 @@ public class Transform : Component, IEnumerable {
 		return new Vector3(localScale.x == 0 ? 0 : v.x / localScale.x, localScale.y == 0 ? 0 : v.y / localScale.y, localScale.z == 0 ? 0 : v.z / localScale.z);
 	}
 	public Vector3 TransformDirection(Vector3 d) => rotation * d;
-	public void Translate(Vector3 d) => Translate(d, Space.Self);
-	public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-	public void Translate(Vector3 d, Space space) { position += space == Space.Self ? rotation * d : d; }
-	public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
-	public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-	public void Rotate(Vector3 euler, Space space) { if (space == Space.Self) localRotation = localRotation * Quaternion.Euler(euler); else rotation = Quaternion.Euler(euler) * rotation; }
-	public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
-	public void RotateAround(Vector3 point, Vector3 axis, float angle) { Quaternion q = Quaternion.AngleAxis(angle, axis); position = point + q * (position - point); rotation = q * rotation; }
+	public void Translate(float x, float y, float z) { position += rotation * new Vector3(x, y, z); }
+	public void Rotate(float x, float y, float z) { localRotation = localRotation * Quaternion.Euler(x, y, z); }
 	public void LookAt(Transform target) => LookAt(target.position);
 	public void LookAt(Vector3 target) { if (target != position) rotation = Quaternion.LookRotation(target - position); }
 	public void LookAt(Vector3 target, Vector3 up) { if (target != position) rotation = Quaternion.LookRotation(target - position, up); }
@@ -246,7 +206,7 @@ public class Transform : Component, IEnumerable {
 public class RectTransform : Transform {
 	public Vector2 sizeDelta = new Vector2(100, 100);
 	public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
-	public Vector2 anchorMin, anchorMax, pivot = new Vector2(0.5f, 0.5f), offsetMin, offsetMax;
+	public Vector2 pivot = new Vector2(0.5f, 0.5f);
 	public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
 }
 }

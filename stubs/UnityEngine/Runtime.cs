@@ -14,12 +14,8 @@ public static class Time {
 	public static float timeScale = 1;
 	public static int frameCount { get; internal set; }
 	public static float deltaTime => Engine.FrameTime * timeScale;
-	public static float unscaledDeltaTime => Engine.FrameTime;
-	public static float fixedDeltaTime => Engine.FrameTime;
-	public static float realtimeSinceStartup { get; private set; }
-	public static float timeSinceLevelLoad => time;
-	internal static void Advance() { time += deltaTime; realtimeSinceStartup += Engine.FrameTime; }
-	internal static void Restart() { time = 0; realtimeSinceStartup = 0; frameCount = 0; timeScale = 1; }
+	internal static void Advance() { time += deltaTime; }
+	internal static void Restart() { time = 0; frameCount = 0; timeScale = 1; }
 }
 
 public enum KeyCode { None, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
@@ -29,15 +25,11 @@ public static class Input {
 	static readonly HashSet<int> buttons = new HashSet<int>(), lastButtons = new HashSet<int>();
 	static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), lastKeys = new HashSet<KeyCode>();
 	public static Vector3 mousePosition { get; set; }
-	public static int touchCount => 0;
 	public static void SetMouseButton(int button, bool down) { if (down) buttons.Add(button); else buttons.Remove(button); }
 	public static void SetKey(KeyCode key, bool down) { if (down) keys.Add(key); else keys.Remove(key); }
-	public static bool GetMouseButton(int b) => buttons.Contains(b);
 	public static bool GetMouseButtonDown(int b) => buttons.Contains(b) && !lastButtons.Contains(b);
 	public static bool GetMouseButtonUp(int b) => !buttons.Contains(b) && lastButtons.Contains(b);
-	public static bool GetKey(KeyCode k) => keys.Contains(k);
 	public static bool GetKeyDown(KeyCode k) => keys.Contains(k) && !lastKeys.Contains(k);
-	public static bool GetKeyUp(KeyCode k) => !keys.Contains(k) && lastKeys.Contains(k);
 	internal static void EndFrame() { lastButtons.Clear(); lastButtons.UnionWith(buttons); lastKeys.Clear(); lastKeys.UnionWith(keys); }
 	internal static void Clear() { buttons.Clear(); lastButtons.Clear(); keys.Clear(); lastKeys.Clear(); mousePosition = Vector3.zero; }
 }
@@ -45,31 +37,19 @@ public static class Input {
 public static class Screen {
 	public static int width = 800;
 	public static int height = 480;
-	public static bool fullScreen;
-	public static int sleepTimeout;
 }
-
-public static class SleepTimeout { public const int NeverSleep = -1; }
-
-public enum RuntimePlatform { Android, IPhonePlayer, WindowsEditor, LinuxPlayer }
 
 public static class Application {
 	public static string loadedLevelName { get; internal set; } = "";
 	public static bool QuitRequested { get; internal set; }
-	public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-	public static bool isEditor => false;
-	public static string persistentDataPath => Path.GetDirectoryName(Path.GetFullPath(PlayerPrefs.FilePath));
-	public static int targetFrameRate;
 	public static void LoadLevel(string name) { Engine.PendingLevel = name; }
 	public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); Engine.Log.Add("OpenURL: " + url); }
 	public static void Quit() { QuitRequested = true; Debug.Log("Application.Quit"); }
 }
 
 public static class Debug {
-	public static void Log(object message) { string s = message?.ToString() ?? "Null"; Engine.Log.Add(s); if (Engine.Echo) Console.WriteLine(s); }
-	public static void LogWarning(object message) => Log(message);
+	public static void Log(object message) => Engine.Log.Add(message?.ToString() ?? "Null");
 	public static void LogError(object message) => Log(message);
-	public static void LogException(Exception ex) => Engine.Fail(ex);
 }
 
 public static class PlayerPrefs {
@@ -87,15 +67,11 @@ public static class PlayerPrefs {
 	static void Set(string key, string type, string value) { Data[key] = new[] { type, value }; dirty = true; }
 	public static int GetInt(string key) => GetInt(key, 0);
 	public static int GetInt(string key, int defaultValue) { string v = Get(key, "int"); return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture); }
-	public static float GetFloat(string key) => GetFloat(key, 0);
-	public static float GetFloat(string key, float defaultValue) { string v = Get(key, "float"); return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture); }
 	public static string GetString(string key) => GetString(key, "");
 	public static string GetString(string key, string defaultValue) => Get(key, "string") ?? defaultValue;
 	public static void SetInt(string key, int value) => Set(key, "int", value.ToString(CultureInfo.InvariantCulture));
-	public static void SetFloat(string key, float value) => Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture));
 	public static void SetString(string key, string value) => Set(key, "string", value);
 	public static bool HasKey(string key) => Data.ContainsKey(key);
-	public static void DeleteKey(string key) { dirty |= Data.Remove(key); }
 	public static void DeleteAll() { Data.Clear(); dirty = true; }
 	public static void Save() { dirty = true; Flush(); }
 	internal static void Flush() {
@@ -108,7 +84,6 @@ public static class PlayerPrefs {
 public static class Resources {
 	static readonly string[] textExtensions = { ".txt", ".xml", ".bytes", ".json", ".csv" };
 	public static Object Load(string path) => Load(path, null);
-	public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 	public static Object Load(string path, Type type) {
 		string file = textExtensions.Select(e => Path.Combine(Engine.ResourcesPath, path + e)).FirstOrDefault(File.Exists);
 		string name = path.Substring(path.LastIndexOf('/') + 1);
@@ -124,7 +99,6 @@ public static class Resources {
 		}
 		return asset;
 	}
-	public static void UnloadUnusedAssets() {}
 }
 
 public class TextAsset : Object {

@@ -16,14 +16,12 @@ public class WWWForm {
 public class WWW : IDisposable {
 	static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 	readonly Task task;
-	public string url { get; }
 	public string text { get; private set; } = "";
 	public string error { get; private set; }
 	public bool isDone => task.IsCompleted;
 
 	public WWW(string url) : this(url, null) {}
 	public WWW(string url, WWWForm form) {
-		this.url = url;
 		task = Task.Run(async () => {
 			try {
 				HttpResponseMessage reply = form == null ? await client.GetAsync(url) : await client.PostAsync(url, new FormUrlEncodedContent(form.fields));
