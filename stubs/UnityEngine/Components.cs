@@ -18,7 +18,6 @@ public class CapsuleCollider : Collider { public float radius = 0.5f; public flo
 public class BoxCollider : Collider { public Vector3 size = Vector3.one; internal override float Size => Math.Max(size.x, Math.Max(size.y, size.z)) / 2; }
 
 public static class Physics {
-	internal static void Step() => Engine.StepPhysics();
 	// There is no scene geometry: a ray hits nothing.
 	public static bool Raycast(Ray ray, out RaycastHit hit) { hit = default(RaycastHit); return false; }
 	public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance) { hit = default(RaycastHit); return false; }

@@ -42,7 +42,7 @@ public static class Engine {
 		List<MonoBehaviour> scripts = Scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 		foreach (MonoBehaviour mb in scripts)
 			if (!mb.started && Runs(mb)) { mb.started = true; Call(mb, "Start"); }
-		Physics.Step();
+		StepPhysics();
 		foreach (MonoBehaviour mb in scripts) if (mb.started && Runs(mb)) Call(mb, "FixedUpdate");
 		foreach (MonoBehaviour mb in scripts) if (mb.started && Runs(mb)) Call(mb, "Update");
 		foreach (Invocation inv in invokes.ToList()) {
@@ -188,7 +188,7 @@ public static class Engine {
 		GameObject clone = CloneTree(src, map, null);
 		clone.name = src.name + "(Clone)";
 		if (position.HasValue) { clone.transform.position = position.Value; clone.transform.rotation = rotation.Value; }
-		foreach (var pair in map.ToList()) if (pair.Key is Component a && !(pair.Key is Transform && pair.Key.GetType() == typeof(Transform))) CopyFields(a, (Component)pair.Value, map);
+		foreach (var pair in map.ToList()) if (pair.Key is Component a) CopyFields(a, (Component)pair.Value, map);
 		WakeTree(clone);
 		return clone;
 	}
