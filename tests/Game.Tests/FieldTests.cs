@@ -112,6 +112,27 @@ public class FieldTests : Play {
 	}
 
 	[Fact]
+	public void TemarSceneTappedThroughItsShippedLinesHandsBackToItsPoint() {
+		GameObject window = Obj("talkWindow_1");   // the talk window prefab, with what ShowTalkWindow fills
+		Obj("talkWindow_1/Image", typeof(Image), typeof(Animator)); Obj("talkWindow_1/talkWindow", typeof(Animator));
+		foreach (string text in new[] { "nameText", "talkText", "nameText_2", "talkText_2" }) Obj("talkWindow_1/talkWindow/" + text, typeof(Text));
+		Obj("talkWindow_1/talkWindow/button_skipTalk", typeof(ButtonBasic));
+		Engine.AddPrefab("UIPanel/talkWindow_1", window);
+		SetField(hero, "smog", Obj("player/smog", typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+		new GameObject("bird");
+		// The scene finds PlayCenter by name: it is made active as if its Awake had run, its Update (walking taps) kept out.
+		pc.enabled = false; SetField(pc, "awoken", true); pc.gameObject.SetActive(true);
+		FieldEvent point = Point("s", "addComponent>Event_temar_1", "talk>heroin_normal>3");
+		point.DoNextEvent();   // step 1 adds the scene
+		Engine.Frame();        // its Start loads the shipped lines and shows the first
+		Event_temar_1 scene = point.GetComponent<Event_temar_1>();
+		for (int line = 1; line < scene.eventList.Count; line++) { Engine.RunFor(0.6f); Click(); }   // a tap a line, past the half-second lock
+		Engine.RunFor(1f);     // the last line's camera move ends
+		Assert.Equal(2, point.step);
+		NoErrors();
+	}
+
+	[Fact]
 	public void CountingTheDogsOwnerInLowersFame() {
 		Event_eradicateDogs_1 scene = new GameObject("eventPoint").AddComponent<Event_eradicateDogs_1>();
 		scene.enabled = false;   // no Start: it loads the scene's lines and finds its eleven actors
