@@ -229,10 +229,12 @@ public static class Engine {
 	}
 
 	// --- find -----------------------------------------------------------------------------------
+	// Where several active objects share the name, the newest is found: the scripts rely on it (a pop-up
+	// shown while the old one waits for the end of the frame to go is filled in through Find).
 	internal static GameObject Find(string path) {
 		bool rooted = path.StartsWith("/");
 		string[] parts = path.TrimStart('/').Split('/');
-		foreach (GameObject g in Scene) {
+		foreach (GameObject g in Enumerable.Reverse(Scene)) {
 			if (g.name != parts[parts.Length - 1] || !g.activeInHierarchy) continue;
 			Transform t = g.transform.parent; bool ok = true;
 			for (int i = parts.Length - 2; i >= 0 && ok; i--) { ok = t != null && t.name == parts[i]; t = t?.parent; }

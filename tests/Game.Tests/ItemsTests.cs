@@ -132,6 +132,7 @@ public class ItemsTests : Play {
 		GameObject button = GameObject.Find("rectPanel/itemListButton_0");
 		SetField(button.GetComponent<ItemListButton>(), "dataSet", dataSet);
 		SetField(button.GetComponent<ItemListButton>(), "roomCenter", roomCenter);
+		roomCenter.ShowInfoPopWindow(19); // a pop-up still open: the new one replaces it at the end of the frame
 
 		button.SendMessage("ShowInfo");
 
@@ -139,6 +140,7 @@ public class ItemsTests : Play {
 		Assert.Equal("30/100", GameObject.Find("mpText").GetComponent<Text>().text);
 		Assert.Equal(0.3f, GameObject.Find("mpBar").GetComponent<Slider>().value, 3);
 		Assert.Equal("70/100", GameObject.Find("hpText").GetComponent<Text>().text);
+		Assert.Equal("Info 73 20", Field<GameObject>(roomCenter, "nowInfoPopWindowObj").transform.Find("infoPopWindow/infoPopText").GetComponent<Text>().text);
 		NoErrors();
 	}
 

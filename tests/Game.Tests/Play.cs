@@ -33,7 +33,7 @@ public abstract class Play : IDisposable {
 		Transform parent = null;
 		GameObject g = null;
 		foreach (string part in parts) {
-			Transform found = parent == null ? GameObject.Find(part)?.transform : parent.Find(part);
+			Transform found = parent == null ? GameObject.Find("/" + part)?.transform : parent.Find(part);
 			g = found != null ? found.gameObject : new GameObject(part, typeof(RectTransform));
 			if (parent != null && found == null) g.transform.SetParent(parent, false);
 			parent = g.transform;
