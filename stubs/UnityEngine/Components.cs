@@ -1,5 +1,6 @@
 // Stand-in for the engine's built-in components: data holders that keep what is set on them. Colliders
-// take part in the trigger test (a plain distance test); a NavMeshAgent walks straight to its destination.
+// take part in the trigger test (a plain distance test); a NavMeshAgent walks straight to its destination;
+// an Animator is in transition for a short blend after a state is played (its clips are blank).
 using System;
 using System.Collections.Generic;
 
@@ -109,15 +110,22 @@ public class Animation : Behaviour {
 	public void Stop() { playing = null; }
 }
 
+// Clips are blank placeholders: a played state ends at once, so from the next frame the animator is in
+// the transition out of it for a short blend, 0.5 s of game time (the hero's dash attack waits for the
+// transition to start its dash, about 0.45 s long, and again to land its hit); a CrossFade is in
+// transition for its duration.
 public class Animator : Behaviour {
+	const float Blend = 0.5f;
 	public float speed = 1;
 	public string state;
-	public void Play(string name) { state = name; }
-	public void Play(string name, int layer) { state = name; }
-	public void Play(string name, int layer, float normalizedTime) { state = name; }
-	public void CrossFade(string name, float duration) { state = name; }
-	public void CrossFade(string name, float duration, int layer) { state = name; }
-	public bool IsInTransition(int layer) => false;
+	[NonSerialized] int playFrame = -1;
+	[NonSerialized] float blendEnd;
+	public void Play(string name) => CrossFade(name, Blend);
+	public void Play(string name, int layer) => CrossFade(name, Blend);
+	public void Play(string name, int layer, float normalizedTime) => CrossFade(name, Blend);
+	public void CrossFade(string name, float duration) { state = name; playFrame = Time.frameCount; blendEnd = Time.time + duration; }
+	public void CrossFade(string name, float duration, int layer) => CrossFade(name, duration);
+	public bool IsInTransition(int layer) => Time.frameCount > playFrame && Time.time < blendEnd;
 }
 
 public class ParticleSystem : Component {

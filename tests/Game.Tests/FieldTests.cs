@@ -215,4 +215,19 @@ public class FieldTests : Play {
 		Assert.Equal(Vector3.zero, Field<Vector3>(pc, "miniTalkSubPosition"));
 		NoErrors();
 	}
+
+	[Fact]
+	public void TheHerosDashAttackLandsItsHitOnTheWarrior() {
+		FieldEvent point = Point();
+		SetField(point, "mainCamera", GameObject.Find("mainCamera"));   // the hit shakes it
+		Warrior w = Enemy(point);
+		w.hp = w.maxHp = 100;
+		w.hpBar = Obj("enemyHpBar/Panel/hpBar", typeof(Slider)).transform.root.gameObject; Obj("enemyHpBar/Panel/hpText", typeof(Text));
+		hero.iniDashDist = 20;   // as the battle start sets it: four times the gap
+		hero.eventing = true; hero.enabled = true;   // in battle
+		hero.attackMotion(w.gameObject);   // as the point's DoAttack calls it; the dash runs in the hero's Update
+		Engine.RunFor(1f);
+		Assert.True(w.hp < 100);
+		NoErrors();
+	}
 }
