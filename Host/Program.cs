@@ -17,6 +17,7 @@ static class Program {
 		// The scene's copy is not yet named "DataSet": the first one renames itself and is kept across levels.
 		GameObject holder = new GameObject("DataSet (scene)");
 		DataSet dataSet = holder.AddComponent<DataSet>();
+		dataSet.titleMode = true;   // on, as the Title scene holds it: RoomCenter there takes its title branch
 		WorldEvent worldEvent = holder.AddComponent<WorldEvent>();
 		holder.AddComponent<GPGSManager>();
 		holder.AddComponent<AudioSource>();
