@@ -139,8 +139,8 @@ public class ItemInfoWindow : MonoBehaviour {
 					if (dataSet.nowMp > dataSet.maxMP) {
 						dataSet.nowMp = dataSet.maxMP;
 					}
+					GameObject.Find("player").SendMessage("SetMPHPBar");
 					if (used1 == false) {
-						GameObject.Find("player").SendMessage("SetMPHPBar");
 						dataSet.fieldBag.Remove(s);
 						if( battle == false ) { playCenter.CloseBattleWindow(); }
 						playCenter.ShowInfoPopWindow_r(22,"#power",ss[1]);

@@ -230,4 +230,19 @@ public class FieldTests : Play {
 		Assert.True(w.hp < 100);
 		NoErrors();
 	}
+
+	[Fact]
+	public void AnHpMpPotionFromTheFieldBagShowsTheNewManaOnTheBar() {
+		ds.maxHP = 100; ds.nowHp = 50; ds.maxMP = 100; ds.nowMp = 10;
+		ds.fieldBag = new List<string> { "potion-hm_1" };
+		BagWindow bag = new GameObject("bagWindow").AddComponent<BagWindow>(); bag.nowItemID = "potion-hm_1";
+		SetField(bag, "dataSet", ds); SetField(bag, "playCenter", pc); SetField(bag, "contentsPanel", Obj("rectPanel"));
+		Obj("bagCountText", typeof(Text)); Obj("iniPos6"); Obj("rectPanel6");
+		ItemInfoWindow info = Obj("itemInfoWindow", typeof(ItemInfoWindow)).GetComponent<ItemInfoWindow>();
+		Obj("itemInfoWindow/itemInfoWindow_sub", typeof(Animator));
+		SetField(info, "dataSet", ds); SetField(info, "playCenter", pc); SetField(info, "bag", bag);
+		info.SendMessage("CloseItemInfoWindow", "portion_hp+portion_mp/20");   // what its use button sends: type/power
+		Assert.Equal(0.3f, GameObject.Find("mpBar").GetComponent<Slider>().value, 3);
+		NoErrors();
+	}
 }
