@@ -138,8 +138,8 @@ public class MercahntPanel : MonoBehaviour {
 				}
 				else
 				{
-					// playCenter is null in room mode, so these popups only work outside the room.
-					playCenter.ShowInfoPopWindow(105);
+					// In the room the pop-ups come from roomCenter (playCenter is null there), as in Buy.
+					if(roomMode){roomCenter.ShowInfoPopWindow(105);}else{playCenter.ShowInfoPopWindow(105);}
 				}
 			}
 			else
@@ -148,7 +148,7 @@ public class MercahntPanel : MonoBehaviour {
 				// gold at 30 each stops at 3.
 				if(dataSet.myGold<nowCost[nowBuyNum]*(buyCount+1))
 				{
-					playCenter.ShowInfoPopWindow(106);
+					if(roomMode){roomCenter.ShowInfoPopWindow(106);}else{playCenter.ShowInfoPopWindow(106);}
 				}
 				else
 				{

@@ -145,6 +145,27 @@ public class ItemsTests : Play {
 	}
 
 	[Fact]
+	public void ARoomMerchantRefusesACountBelowOneWithItsPopUp() {
+		DataSet dataSet = NewDataSet();
+		RoomCenter roomCenter = Obj("RoomCenter", typeof(RoomCenter)).GetComponent<RoomCenter>();
+		SetField(roomCenter, "startSetting", true); // the room's start has run: these are what it found
+		SetField(roomCenter, "dataSet", dataSet);
+		SetField(roomCenter, "mother", Obj("Canvas").transform);
+		SetField(roomCenter, "infoPopWindow", InfoPopPrefab());
+		MercahntPanel shop = Obj("merchantPanel", typeof(MercahntPanel)).GetComponent<MercahntPanel>();
+		// What its Start (in the room) and ShowInfo leave: one of the first item, at 10 gold.
+		SetField(shop, "dataSet", dataSet); SetField(shop, "roomMode", true); SetField(shop, "roomCenter", roomCenter);
+		SetField(shop, "buyCount", 1); SetField(shop, "nowCost", new List<int> { 10 });
+		SetField(shop, "countText", Obj("countText", typeof(Text)).GetComponent<Text>());
+		SetField(shop, "allCostText", Obj("nowTargetCost", typeof(Text)).GetComponent<Text>());
+
+		shop.SendMessage("CountDownUp", -1); // the count-down button
+
+		Assert.Equal("Info 105", Field<GameObject>(roomCenter, "nowInfoPopWindowObj").transform.Find("infoPopWindow/infoPopText").GetComponent<Text>().text);
+		NoErrors();
+	}
+
+	[Fact]
 	public void TheRoomBagMakesButtonsOnlyForItemsItShows() {
 		DataSet dataSet = NewDataSet();
 		dataSet.itemList = new List<string> { "rock-a_1", "m#innc3f_1", "tent-n_1" };
