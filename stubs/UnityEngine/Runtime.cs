@@ -1,5 +1,6 @@
 // Stand-in for the engine's static services: Time, Input, Screen, Application, Debug, PlayerPrefs (kept
-// in one file), Resources (text files from the shipped Resources folder, blank placeholders for the rest).
+// in one file), Resources (text files from the shipped Resources folder, null for a text it does not hold,
+// blank placeholders for art and prefabs).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -89,7 +90,9 @@ public static class Resources {
 		string name = path.Substring(path.LastIndexOf('/') + 1);
 		if (file != null && (type == null || type.IsAssignableFrom(typeof(TextAsset))))
 			return new TextAsset(File.ReadAllText(file)) { name = name };
-		// No such file: a blank placeholder of the asked type; asked for no type, a blank prefab.
+		// A text the folder does not hold is null, as in Unity (a missing data file shows).
+		if (type == typeof(TextAsset)) return null;
+		// Art and prefabs are not shipped: a blank placeholder of the asked type; asked for no type, a blank prefab.
 		type = type == null || type == typeof(Object) ? typeof(GameObject) : type;
 		string key = path + "|" + type;
 		if (!Engine.Assets.TryGetValue(key, out Object asset) || Object.IsNull(asset)) {
