@@ -132,6 +132,7 @@ public class ItemsTests : Play {
 		GameObject button = GameObject.Find("rectPanel/itemListButton_0");
 		SetField(button.GetComponent<ItemListButton>(), "dataSet", dataSet);
 		SetField(button.GetComponent<ItemListButton>(), "roomCenter", roomCenter);
+		roomCenter.ShowInfoPopWindow(19); // a pop-up still open: the new one replaces it at the end of the frame
 
 		button.SendMessage("ShowInfo");
 
@@ -139,6 +140,28 @@ public class ItemsTests : Play {
 		Assert.Equal("30/100", GameObject.Find("mpText").GetComponent<Text>().text);
 		Assert.Equal(0.3f, GameObject.Find("mpBar").GetComponent<Slider>().value, 3);
 		Assert.Equal("70/100", GameObject.Find("hpText").GetComponent<Text>().text);
+		Assert.Equal("Info 73 20", Field<GameObject>(roomCenter, "nowInfoPopWindowObj").transform.Find("infoPopWindow/infoPopText").GetComponent<Text>().text);
+		NoErrors();
+	}
+
+	[Fact]
+	public void ARoomMerchantRefusesACountBelowOneWithItsPopUp() {
+		DataSet dataSet = NewDataSet();
+		RoomCenter roomCenter = Obj("RoomCenter", typeof(RoomCenter)).GetComponent<RoomCenter>();
+		SetField(roomCenter, "startSetting", true); // the room's start has run: these are what it found
+		SetField(roomCenter, "dataSet", dataSet);
+		SetField(roomCenter, "mother", Obj("Canvas").transform);
+		SetField(roomCenter, "infoPopWindow", InfoPopPrefab());
+		MercahntPanel shop = Obj("merchantPanel", typeof(MercahntPanel)).GetComponent<MercahntPanel>();
+		// What its Start (in the room) and ShowInfo leave: one of the first item, at 10 gold.
+		SetField(shop, "dataSet", dataSet); SetField(shop, "roomMode", true); SetField(shop, "roomCenter", roomCenter);
+		SetField(shop, "buyCount", 1); SetField(shop, "nowCost", new List<int> { 10 });
+		SetField(shop, "countText", Obj("countText", typeof(Text)).GetComponent<Text>());
+		SetField(shop, "allCostText", Obj("nowTargetCost", typeof(Text)).GetComponent<Text>());
+
+		shop.SendMessage("CountDownUp", -1); // the count-down button
+
+		Assert.Equal("Info 105", Field<GameObject>(roomCenter, "nowInfoPopWindowObj").transform.Find("infoPopWindow/infoPopText").GetComponent<Text>().text);
 		NoErrors();
 	}
 
