@@ -161,7 +161,9 @@ public class NavMeshAgent : Behaviour {
 }
 
 public class CanvasGroup : Component {
-	public float alpha = 1;
+	// Kept within 0..1, as in Unity: a fade that adds past 1 stays at 1.
+	float value = 1;
+	public float alpha { get => value; set => this.value = Mathf.Clamp(value, 0, 1); }
 	public bool interactable = true;
 }
 }
