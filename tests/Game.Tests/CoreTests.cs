@@ -21,7 +21,7 @@ public class CoreTests : Play {
 		WorldEvent worldEvent = dataSet.GetComponent<WorldEvent>();
 		Assert.Equal(0, worldEvent.nowEventStep);
 		Assert.Equal("homeReady=nowHome", worldEvent.nowWorldEvent[0]);
-		Assert.Equal(15, worldEvent.nowWorldEvent.Count);
+		Assert.Equal(16, worldEvent.nowWorldEvent.Count);
 	}
 
 	static DataSet PlayedGame() {
@@ -218,7 +218,7 @@ public class CoreTests : Play {
 		Assert.True(dataSet.switchList[1]);
 		Assert.True(GameObject.Find("button_pause").GetComponent<Button>().interactable);
 
-		worldEvent.nowEventStep = 12;
+		worldEvent.nowEventStep = 13;
 		worldEvent.GetSceneType("room");
 		Assert.True(dataSet.switchList[2]);
 		Assert.Equal(2, dataSet.worldEventPart);
