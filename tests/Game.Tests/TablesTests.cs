@@ -46,13 +46,13 @@ public class TablesTests : Play {
 			panel.SendMessage("ShowList", book);   // as its book button sends
 			Engine.Run(2);
 			Assert.Equal("Magic book " + book, GameObject.Find("infoText_magicBook").GetComponent<Text>().text);
-			Assert.Equal(items, string.Join(",", GameObject.Find("rectPanel").GetComponentsInChildren<ItemListButton>().Select(b => b.id)));
+			Assert.Equal(items, string.Join(",", GameObject.Find("contentsPanel/rectPanel").GetComponentsInChildren<ItemListButton>().Select(b => b.id)));
 		}
-		GameObject.Find("rectPanel/itemListButton_1").SendMessage("ShowInfo");   // book 7's ring
+		GameObject.Find("contentsPanel/rectPanel/itemListButton_1").SendMessage("ShowInfo");   // book 7's ring
 		Assert.Equal("Great ring", GameObject.Find("targetNameText").GetComponent<Text>().text);
 		Assert.Equal(new[] { "fireDust-a", "tent-n", "", "" }, panel.GetComponent<ItemMakePanel>().igrList);
 		Assert.Equal("1/1", GameObject.Find("needCountText_1").GetComponent<Text>().text);
-		Assert.True(GameObject.Find("rectPanel/itemListButton_1").GetComponent<ItemListButton>().makingPosibility);
+		Assert.True(GameObject.Find("contentsPanel/rectPanel/itemListButton_1").GetComponent<ItemListButton>().makingPosibility);
 		NoErrors();
 	}
 
