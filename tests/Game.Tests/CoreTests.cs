@@ -87,8 +87,7 @@ public class CoreTests : Play {
 		DataSet played = PlayedGame();
 		Application.LoadLevel("Field_forest_1"); Engine.Frame();
 		played.SaveNow(657);
-		GameObject blackPanel = new GameObject("blackPanel", typeof(RectTransform), typeof(BlackScreenPanel));
-		Engine.AddPrefab("UIPanel/blackPanel", blackPanel);
+		Prefab("UIPanel/blackPanel", typeof(BlackScreenPanel));
 		Obj("Canvas");
 		RoomCenter roomCenter = Obj("RoomCenter").AddComponent<RoomCenter>();
 		roomCenter.enabled = false;
@@ -192,13 +191,7 @@ public class CoreTests : Play {
 		DataSet dataSet = NewDataSet();
 		dataSet.ResetData();
 		Obj("Canvas"); Obj("button_history", typeof(Button)); Obj("button_pause", typeof(Button));
-		GameObject talk = new GameObject("talkWindow_1", typeof(RectTransform));
-		Obj("Image", typeof(Animator), typeof(Image)).transform.SetParent(talk.transform);
-		GameObject window = Obj("talkWindow", typeof(Animator));
-		window.transform.SetParent(talk.transform);
-		foreach (string child in new[] { "nameText", "talkText" }) Obj(child, typeof(Text)).transform.SetParent(window.transform);
-		Obj("button_skipTalk", typeof(ButtonBasic), typeof(Button), typeof(CanvasGroup)).transform.SetParent(window.transform);
-		Engine.AddPrefab("UIPanel/talkWindow_1", talk);
+		TalkWindowPrefab();
 		RoomCenter roomCenter = Obj("RoomCenter").AddComponent<RoomCenter>();
 		roomCenter.enabled = false;
 		SetField(roomCenter, "dataSet", dataSet);

@@ -18,15 +18,6 @@ public class FieldTests : Play {
 		hero = Hero(ds, pc);
 	}
 
-	// A prefab where Resources.Load finds it: a root named after the path, with the given children holding a Text.
-	static GameObject Prefab(string path, params string[] children) {
-		string name = path.Substring(path.LastIndexOf('/') + 1);
-		GameObject root = new GameObject(name, typeof(RectTransform));
-		foreach (string child in children) Obj(name + "/" + child, typeof(Text));
-		Engine.AddPrefab(path, root);
-		return root;
-	}
-
 	// The field's PlayCenter, kept inactive: its Awake builds the whole field UI and the hero from prefabs.
 	// The fields it would fill are set here instead.
 	static PlayCenter Center(DataSet ds) {
@@ -34,9 +25,9 @@ public class FieldTests : Play {
 		PlayCenter pc = g.AddComponent<PlayCenter>();
 		SetField(pc, "dataSet", ds); pc.mother = new GameObject("MainPanel"); pc.multiRatio = 1;
 		SetField(pc, "mainCamera", Obj("mainCamera", typeof(Camera)).GetComponent<Camera>());
-		SetField(pc, "miniTalkBox", Prefab("UIPanel/miniTalkBox", "miniTalkBox/Text", "miniTalkBox/box"));
-		SetField(pc, "infoPopWindow", Prefab("UIPanel/infoPopWindow", "infoPopWindow/infoPopText"));
-		Prefab("UIPanel/damageText", "Panel/damageText");
+		SetField(pc, "miniTalkBox", Prefab("UIPanel/miniTalkBox", "miniTalkBox/Text", typeof(Text), "miniTalkBox/box", typeof(Text)));
+		SetField(pc, "infoPopWindow", Prefab("UIPanel/infoPopWindow", "infoPopWindow/infoPopText", typeof(Text)));
+		Prefab("UIPanel/damageText", "Panel/damageText", typeof(Text));
 		return pc;
 	}
 
@@ -113,11 +104,7 @@ public class FieldTests : Play {
 
 	[Fact]
 	public void TemarSceneTappedThroughItsShippedLinesHandsBackToItsPoint() {
-		GameObject window = Obj("talkWindow_1");   // the talk window prefab, with what ShowTalkWindow fills
-		Obj("talkWindow_1/Image", typeof(Image), typeof(Animator)); Obj("talkWindow_1/talkWindow", typeof(Animator));
-		foreach (string text in new[] { "nameText", "talkText", "nameText_2", "talkText_2" }) Obj("talkWindow_1/talkWindow/" + text, typeof(Text));
-		Obj("talkWindow_1/talkWindow/button_skipTalk", typeof(ButtonBasic));
-		Engine.AddPrefab("UIPanel/talkWindow_1", window);
+		TalkWindowPrefab();
 		SetField(hero, "smog", Obj("player/smog", typeof(ParticleSystem)).GetComponent<ParticleSystem>());
 		new GameObject("bird");
 		// The scene finds PlayCenter by name: it is made active as if its Awake had run, its Update (walking taps) kept out.
@@ -205,7 +192,7 @@ public class FieldTests : Play {
 	[Fact]
 	public void TheHouseDoorMarksTheQuestionPanelItOpens() {
 		ds.switchList[18] = true;
-		Prefab("UIPanel/Room/questionPanel", "questionPanel_sub/questionText").AddComponent<QuestionPanel>();
+		Prefab("UIPanel/Room/questionPanel", typeof(QuestionPanel), "questionPanel_sub/questionText", typeof(Text));
 		pc.panelList.Add(new GameObject("infoPanel"));   // a panel already open
 		GameObject door = new GameObject("houseEnt"); door.AddComponent<BoxCollider>().isTrigger = true;
 		HouseEnt ent = door.AddComponent<HouseEnt>();

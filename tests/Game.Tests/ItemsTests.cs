@@ -7,10 +7,7 @@ using Xunit;
 public class ItemsTests : Play {
 	// The info pop-up prefab the centres instantiate (UIPanel/infoPopWindow).
 	static GameObject InfoPopPrefab() {
-		GameObject prefab = Obj("infoPopPrefab");
-		Obj("infoPopPrefab/infoPopWindow/infoPopText", typeof(Text));
-		Engine.AddPrefab("UIPanel/infoPopWindow", prefab);
-		return prefab;
+		return Prefab("UIPanel/infoPopWindow", "infoPopWindow/infoPopText", typeof(Text));
 	}
 
 	// The field scene's PlayCenter as its Awake leaves it, without the field it builds there.
@@ -27,10 +24,7 @@ public class ItemsTests : Play {
 
 	// The room's bag panel (myBagPanel) after its Start, with the item button prefab.
 	static MyBagPanel BagPanel(DataSet dataSet, RoomCenter roomCenter) {
-		GameObject prefab = Obj("itemListButtonPrefab", typeof(ItemListButton));
-		Obj("itemListButtonPrefab/Image", typeof(Image));
-		Obj("itemListButtonPrefab/CountText", typeof(Text));
-		Engine.AddPrefab("UIPanel/Buttons/itemListButton", prefab);
+		Prefab("UIPanel/Buttons/itemListButton", typeof(ItemListButton), "Image", typeof(Image), "CountText", typeof(Text));
 		MyBagPanel panel = Obj("myBagPanel", typeof(MyBagPanel)).GetComponent<MyBagPanel>();
 		Obj("myBagPanel/rectPanel/iniPos");
 		Obj("bagInfoText", typeof(Text)); Obj("bagInfoText2", typeof(Text)); Obj("bagInfoText4", typeof(Text));
@@ -51,9 +45,7 @@ public class ItemsTests : Play {
 		Obj("button_closeMagicPanel", typeof(ButtonBasic));
 		for (int i = 0; i < 3; i++) { Obj("magicPlan_" + i, typeof(Image)); Obj("slot_id_" + i + "/Image", typeof(Image)); }
 		Obj("button_leftSlot", typeof(Button)); Obj("button_rightSlot", typeof(Button));
-		GameObject prefab = Obj("magicPlanButtonPrefab", typeof(Image), typeof(MagicPlanButton));
-		Obj("magicPlanButtonPrefab/Image", typeof(Image));
-		Engine.AddPrefab("UIPanel/Buttons/magicPlanButton", prefab);
+		Prefab("UIPanel/Buttons/magicPlanButton", typeof(Image), typeof(MagicPlanButton), "Image", typeof(Image));
 		MagicPanel panel = Obj("magicPanel", typeof(MagicPanel)).GetComponent<MagicPanel>();
 		Obj("magicPanel/magicPanel_sub/markListPanel/contents/iniPos");
 		panel.ids = new List<string> { "", "", "" };
@@ -72,12 +64,7 @@ public class ItemsTests : Play {
 		RoomCenter roomCenter = Obj("RoomCenter", typeof(RoomCenter)).GetComponent<RoomCenter>();
 		SetField(roomCenter, "dataSet", dataSet);
 		Obj("Canvas");
-		GameObject talk = Obj("talkWindowPrefab");
-		Obj("talkWindowPrefab/Image", typeof(Image), typeof(Animator));
-		Obj("talkWindowPrefab/talkWindow/nameText", typeof(Text));
-		Obj("talkWindowPrefab/talkWindow/talkText", typeof(Text));
-		Obj("talkWindowPrefab/talkWindow/button_skipTalk", typeof(ButtonBasic));
-		Engine.AddPrefab("UIPanel/talkWindow_1", talk);
+		TalkWindowPrefab();
 		GameObject panel = Obj("sportsPanel", typeof(SportPanel));
 		SportPanel sport = panel.GetComponent<SportPanel>();
 		SetField(sport, "dataSet", dataSet);

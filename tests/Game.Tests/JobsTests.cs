@@ -8,35 +8,6 @@ using UnityEngine.UI;
 using Xunit;
 
 public class JobsTests : Play {
-	// A prefab at a Resources path: types for the root, then "child/path" followed by its types.
-	static GameObject Prefab(string path, params object[] spec) {
-		string root = path.Substring(path.LastIndexOf('/') + 1);
-		GameObject g = Obj(root, spec.TakeWhile(s => s is Type).Cast<Type>().ToArray());
-		for (int i = 0; i < spec.Length; i++)
-			if (spec[i] is string child) Obj(root + "/" + child, spec.Skip(i + 1).TakeWhile(s => s is Type).Cast<Type>().ToArray());
-		Engine.AddPrefab(path, g);
-		return g;
-	}
-
-	// A game started and moved to the level, with the prefabs every scene instantiates (fade panel, pop-up,
-	// talk bubble, question panel).
-	static DataSet StartedGame(string level) {
-		DataSet dataSet = NewDataSet();
-		Application.LoadLevel(level);
-		Engine.Frame();
-		dataSet.ResetData();
-		Prefab("UIPanel/blackPanel", typeof(BlackScreenPanel), typeof(Image));
-		Prefab("UIPanel/infoPopWindow", "infoPopWindow/infoPopText", typeof(Text));
-		Prefab("Play/fieldPlayer", typeof(NavMeshAgent), typeof(Animator), "body", typeof(MeshRenderer), "head", typeof(MeshRenderer), "robe", typeof(MeshRenderer),
-			"hat", typeof(MeshRenderer), "mainCamera", typeof(Camera), "smog", typeof(ParticleSystem), "headPoint", "Bip001");
-		Prefab("UIPanel/miniTalkBox", "miniTalkBox/Text", typeof(Text), "miniTalkBox/box");
-		GameObject question = Prefab("UIPanel/Room/questionPanel", typeof(QuestionPanel), "questionPanel_sub", typeof(Animator), "questionPanel_sub/questionText", typeof(Text),
-			"questionPanel_sub/button_yes", typeof(ButtonBasic), typeof(Button), "questionPanel_sub/button_yes/Text", typeof(Text), typeof(SimpleUIText),
-			"questionPanel_sub/button_no", typeof(ButtonBasic), typeof(Button), "questionPanel_sub/button_no/Text", typeof(Text), typeof(SimpleUIText));
-		foreach (SimpleUIText label in question.GetComponentsInChildren<SimpleUIText>(true)) label.num = 2;   // a line of the UI text table
-		return dataSet;
-	}
-
 	// The room scene after its start: what RoomCenter's Start and SetStart look up, and the points the scene sets on it.
 	static RoomCenter Room(DataSet dataSet) {
 		Obj("mainCamera", typeof(Camera)); Obj("Canvas/backUI"); Obj("button_pause", typeof(Button)); Obj("stick", typeof(MeshRenderer)); Obj("blackBird", typeof(Animation));
@@ -52,20 +23,10 @@ public class JobsTests : Play {
 		return room;
 	}
 
-	// A field scene: what PlayCenter's Awake and the hero's SetStart look up. The hero starts at iniPos.
+	// A field scene whose story script waits for home.
 	static PlayCenter Field(DataSet dataSet) {
-		dataSet.noMapName = true;
 		Story(dataSet, "homeReady=nowHome");
-		foreach (string name in new[] { "MainPanel", "centerPos", "Canvas/SubPanel", "mapNameBack" }) Obj(name);
-		Obj("iniPos").transform.position = new Vector3(1, 0, 1);
-		foreach (string name in new[] { "mapName", "goldBar/goldCount", "battle_hpText", "battle_mpText" }) Obj(name, typeof(Text));
-		Obj("hpBar", typeof(Slider)); Obj("mpBar", typeof(Slider));
-		Prefab("UIPanel/Play_RightUpPanel", "button_pause", typeof(ButtonBasic), typeof(Button), typeof(Animator));
-		Prefab("UIPanel/Play_BattleWindow", "button_cInfo", typeof(ButtonBasic), typeof(Button), "Panel", typeof(Animator));
-		Prefab("UIPanel/Play_StatusWindow", new object[] { "Panel", typeof(Animator) }
-			.Concat(new[] { "bag", "toHome", "tent", "history", "minimap" }.SelectMany(b => new object[] { "Panel/button_" + b, typeof(ButtonBasic), typeof(Button) })).ToArray());
-		Prefab("Play/minimapCamera", typeof(Camera), "direction/plan_1x1");
-		return Obj("PlayCenter", typeof(PlayCenter)).GetComponent<PlayCenter>();
+		return FieldScene(dataSet);
 	}
 
 	// The story script at a step that waits for the other side (home or field), so no story scene runs here.

@@ -10,30 +10,11 @@ using UnityEngine.UI;
 using Xunit;
 
 public class RoomDiaryTests : Play {
-	// A prefab at a Resources path: types for the root, then "child/path" followed by its types.
-	static void Prefab(string path, params object[] spec) {
-		string root = path.Substring(path.LastIndexOf('/') + 1);
-		GameObject g = Obj(root, spec.TakeWhile(s => s is Type).Cast<Type>().ToArray());
-		for (int i = 0; i < spec.Length; i++)
-			if (spec[i] is string child) Obj(root + "/" + child, spec.Skip(i + 1).TakeWhile(s => s is Type).Cast<Type>().ToArray());
-		Engine.AddPrefab(path, g);
-	}
-
-	// A started game in a field scene: what PlayCenter's Awake and the hero's SetStart look up.
+	// A started game in a field scene, with the question panels of the diary.
 	static PlayCenter Field(DataSet dataSet) {
-		dataSet.noMapName = true;
-		foreach (string name in new[] { "MainPanel", "centerPos", "Canvas", "iniPos", "mapNameBack" }) Obj(name);
-		foreach (string name in new[] { "mapName", "goldBar/goldCount", "battle_hpText", "battle_mpText" }) Obj(name, typeof(Text));
-		Obj("hpBar", typeof(Slider)); Obj("mpBar", typeof(Slider));
-		Prefab("UIPanel/Play_RightUpPanel", "button_pause", typeof(ButtonBasic), typeof(Button));
-		Prefab("UIPanel/Play_BattleWindow", "button_cInfo", typeof(ButtonBasic), typeof(Button), "Panel", typeof(Animator));
-		Prefab("UIPanel/Play_StatusWindow", "Panel/button_bag", typeof(ButtonBasic), typeof(Button), "Panel/button_toHome", typeof(ButtonBasic), typeof(Button),
-			"Panel/button_tent", typeof(ButtonBasic), typeof(Button), "Panel/button_history", typeof(ButtonBasic), typeof(Button), "Panel/button_minimap", typeof(ButtonBasic), typeof(Button));
-		Prefab("Play/fieldPlayer", typeof(NavMeshAgent), typeof(Animator), "body", typeof(MeshRenderer), "mainCamera", typeof(Camera), "smog", typeof(ParticleSystem), "Bip001");
-		Prefab("Play/minimapCamera", typeof(Camera), "direction/plan_1x1");
 		foreach (string panel in new[] { "questionPanel", "questionPanel_diary" })
 			Prefab("UIPanel/Room/" + panel, typeof(QuestionPanel), "questionPanel_sub", typeof(Animator), "questionPanel_sub/questionText", typeof(Text), "diaryTitleText/Text", typeof(Text));
-		return Obj("PlayCenter", typeof(PlayCenter)).GetComponent<PlayCenter>();
+		return FieldScene(dataSet);
 	}
 
 	// The diary window as the diaryPanel prefab holds it, with its slot button prefab.
@@ -43,17 +24,6 @@ public class RoomDiaryTests : Play {
 		Obj("diaryPanel/rectPanel"); Obj("diaryPanel/diaryBackImage", typeof(Image)); Obj("diaryPanel/infoText_diary", typeof(Text));
 		Obj("diaryPanel/button_closeDiaryPanel", typeof(ButtonBasic)); Obj("diaryPanel/Image_diaryPaper", typeof(ButtonBasic));
 		return diary;
-	}
-
-	// A game started and moved to the level, with the fade panel and popup every scene instantiates.
-	static DataSet StartedGame(string level) {
-		DataSet dataSet = NewDataSet();
-		Application.LoadLevel(level);
-		Engine.Frame();
-		dataSet.ResetData();
-		Prefab("UIPanel/blackPanel", typeof(BlackScreenPanel), typeof(Image));
-		Prefab("UIPanel/infoPopWindow", "infoPopWindow/infoPopText", typeof(Text));
-		return dataSet;
 	}
 
 	// A scene of the title side (Title, Prologue, Ending: titleMode on) with what RoomCenter's Start looks up there.
@@ -200,8 +170,7 @@ public class RoomDiaryTests : Play {
 		Prefab("UIPanel/Buttons/button_ending", typeof(ButtonBasic), typeof(Button), "Text", typeof(Text), "button_quest", typeof(ButtonBasic), typeof(Button));
 		ButtonBasic quest = ((GameObject)Resources.Load("UIPanel/Buttons/button_ending")).transform.Find("button_quest").GetComponent<ButtonBasic>();
 		quest.functionName = "ShowQuestion"; quest.multiValues = true;
-		Prefab("UIPanel/talkWindow_1", "Image", typeof(Image), typeof(Animator), "talkWindow", typeof(Animator), "talkWindow/nameText", typeof(Text),
-			"talkWindow/talkText", typeof(Text), "talkWindow/button_skipTalk", typeof(ButtonBasic));
+		TalkWindowPrefab();
 		Prefab("UIPanel/Room/questionPanel_multi", "button_closeQuestionListPanel", typeof(ButtonBasic), "questionText", typeof(Text), "iniQListPoint", "questionPanel_multi_sub/Image");
 		Prefab("UIPanel/Buttons/button_question_multi", typeof(ButtonBasic), typeof(Button), "Text", typeof(Text));
 		((GameObject)Resources.Load("UIPanel/Buttons/button_question_multi")).GetComponent<ButtonBasic>().multiValues = true;

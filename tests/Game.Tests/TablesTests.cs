@@ -12,14 +12,6 @@ public class TablesTests : Play {
 	static readonly Type[] anim = { typeof(Animator) };
 	static readonly Type[] image = { typeof(Image) };
 
-	// A prefab where Resources.Load finds it: a root named after the path, with the children ("" is the root).
-	static void Prefab(string path, params (string child, Type[] types)[] parts) {
-		string name = path.Substring(path.LastIndexOf('/') + 1);
-		GameObject root = new GameObject(name, typeof(RectTransform));
-		foreach (var (child, types) in parts) Obj(child.Length == 0 ? name : name + "/" + child, types ?? Type.EmptyTypes);
-		Engine.AddPrefab(path, root);
-	}
-
 	[Fact]
 	public void AMagicBookGivenByTheRoomListsItsRecipes() {
 		DataSet dataSet = NewDataSet(); dataSet.ResetData();
@@ -32,8 +24,8 @@ public class TablesTests : Play {
 		Assert.Equal(new[] { "magicBook_1", "magicBook_7", "magicBook_5", "magicBook_2" }, dataSet.bookList);
 
 		// The item-making panel of the room, with its book and item buttons.
-		Prefab("UIPanel/Buttons/magicBookButton", ("", new[] { typeof(ButtonBasic), typeof(Image) }), ("Image", image));
-		Prefab("UIPanel/Buttons/itemListButton", ("", new[] { typeof(ItemListButton) }), ("Image", image), ("back", image));
+		Prefab("UIPanel/Buttons/magicBookButton", typeof(ButtonBasic), typeof(Image), "Image", image);
+		Prefab("UIPanel/Buttons/itemListButton", typeof(ItemListButton), "Image", image, "back", image);
 		Obj("itemMakePanel/itemMakePanel_sub/contentsPanel/rectPanel"); Obj("magicBookPanel/rectPanel"); Obj("iniPos"); Obj("magicBookIniPos");
 		Obj("button_closeItemMakePanel", typeof(ButtonBasic));
 		foreach (string t in new[] { "infoText_magicBook", "targetNameText", "targetExplainText" }) Obj(t, text);
@@ -60,19 +52,18 @@ public class TablesTests : Play {
 	static PlayCenter OpenField(string level) {
 		Application.LoadLevel(level); Engine.Frame();
 		foreach (string o in new[] { "MainPanel", "centerPos", "iniPos", "Canvas/SubPanel" }) Obj(o);
-		Prefab("UIPanel/Play_RightUpPanel", ("button_pause", button));
-		Prefab("UIPanel/Play_BattleWindow", ("button_cInfo", button), ("Panel", anim), ("Panel/hpBar", new[] { typeof(Slider) }), ("Panel/mpBar", new[] { typeof(Slider) }),
-			("Panel/battle_hpText", text), ("Panel/battle_mpText", text));
-		Prefab("UIPanel/Play_StatusWindow", ("Panel", anim), ("Panel/button_bag", button), ("Panel/button_toHome", button), ("Panel/button_tent", button),
-			("Panel/button_minimap", button), ("Panel/button_history", button), ("Panel/button_history/historyNewText", text), ("Panel/goldBar", anim), ("Panel/goldBar/goldCount", text));
-		Prefab("UIPanel/blackPanel", ("", new[] { typeof(Image), typeof(BlackScreenPanel) }));
-		Prefab("UIPanel/MapNamePanel", ("mapTitleText", text), ("mapName", text), ("mapNameBack", null));
-		Prefab("Play/fieldPlayer", ("", new[] { typeof(NavMeshAgent), typeof(Animator) }), ("body", new[] { typeof(MeshRenderer) }), ("mainCamera", new[] { typeof(Camera) }),
-			("smog", new[] { typeof(ParticleSystem) }), ("Bip001", null));
-		Prefab("Play/minimapCamera", ("", new[] { typeof(Camera) }), ("direction/plan_1x1", null));
-		Prefab("UIPanel/talkWindow_1", ("Image", new[] { typeof(Image), typeof(Animator) }), ("talkWindow", anim), ("talkWindow/nameText", text), ("talkWindow/talkText", text),
-			("talkWindow/nameText_2", text), ("talkWindow/talkText_2", text), ("talkWindow/button_skipTalk", new[] { typeof(ButtonBasic), typeof(Button), typeof(CanvasGroup) }));
-		Prefab("UIPanel/miniTalkBox", ("miniTalkBox/Text", text), ("miniTalkBox/box", null));
+		Prefab("UIPanel/Play_RightUpPanel", "button_pause", button);
+		Prefab("UIPanel/Play_BattleWindow", "button_cInfo", button, "Panel", anim, "Panel/hpBar", typeof(Slider), "Panel/mpBar", typeof(Slider),
+			"Panel/battle_hpText", text, "Panel/battle_mpText", text);
+		Prefab("UIPanel/Play_StatusWindow", "Panel", anim, "Panel/button_bag", button, "Panel/button_toHome", button, "Panel/button_tent", button,
+			"Panel/button_minimap", button, "Panel/button_history", button, "Panel/button_history/historyNewText", text, "Panel/goldBar", anim, "Panel/goldBar/goldCount", text);
+		Prefab("UIPanel/blackPanel", typeof(Image), typeof(BlackScreenPanel));
+		Prefab("UIPanel/MapNamePanel", "mapTitleText", text, "mapName", text, "mapNameBack");
+		Prefab("Play/fieldPlayer", typeof(NavMeshAgent), typeof(Animator), "body", typeof(MeshRenderer), "mainCamera", typeof(Camera),
+			"smog", typeof(ParticleSystem), "Bip001");
+		Prefab("Play/minimapCamera", typeof(Camera), "direction/plan_1x1");
+		TalkWindowPrefab();
+		Prefab("UIPanel/miniTalkBox", "miniTalkBox/Text", text, "miniTalkBox/box");
 		return new GameObject("PlayCenter").AddComponent<PlayCenter>();
 	}
 
@@ -93,19 +84,19 @@ public class TablesTests : Play {
 		Assert.True(GameObject.Find("button_bag").GetComponent<Button>().interactable);
 
 		// Point 5 of the table, with the battle windows it opens and the warrior's model.
-		Prefab("Play/Warrior/warrior_1", ("", new[] { typeof(Animation) }));
-		Prefab("UIPanel/questionWindow_battle_warrior", ("questionWindow_battle", anim), ("questionWindow_battle/button_close", button), ("questionWindow_battle/button_ok", button),
-			("questionWindow_battle/warriorInfoText", text), ("questionWindow_battle/warriorStatText", text), ("questionWindow_battle/warriorImage", image));
-		Prefab("UIPanel/miniHpBar", ("Panel", image), ("Panel/hpText", text), ("Panel/hpBar", new[] { typeof(Slider) }));
-		Prefab("UIPanel/damageText", ("Panel/damageText", text));
-		Prefab("UIPanel/attackWindow", ("attackWindow", anim), ("attackWindow/button_escape", button), ("attackWindow/button_magic", button), ("attackWindow/button_item", button),
-			("attackWindow/button_pat", button), ("attackWindow/button_attack", button));
-		Prefab("UIPanel/magicListWindow", new[] { ("", new[] { typeof(MagicListWindow) }), ("magicListWindow_sub", anim) }.Concat(Enumerable.Range(0, 3).SelectMany(i => new[] {
-			("magicListWindow_sub/button_slot_" + i, new[] { typeof(Button), typeof(Image) }), ("magicListWindow_sub/infoText_" + i, text),
-			("magicListWindow_sub/button_slot_" + i + "/pos_0", image), ("magicListWindow_sub/button_slot_" + i + "/pos_1", image), ("magicListWindow_sub/button_slot_" + i + "/pos_2", image) })).ToArray());
-		Prefab("Magic/magicPlan", Enumerable.Range(0, 3).Select(i => ("magicPlan_" + i, new[] { typeof(MeshRenderer) })).ToArray());
-		Prefab("UIPanel/getItemWindow", ("getItemWindow", anim), ("getItemWindow/itemImage", image), ("getItemWindow/button_toHome", button),
-			("getItemWindow/button_close", button), ("getItemWindow/button_close/Text", new[] { typeof(Text), typeof(SimpleUIText) }), ("getItemWindow/nameText", text), ("getItemWindow/infoText", text));
+		Prefab("Play/Warrior/warrior_1", typeof(Animation));
+		Prefab("UIPanel/questionWindow_battle_warrior", "questionWindow_battle", anim, "questionWindow_battle/button_close", button, "questionWindow_battle/button_ok", button,
+			"questionWindow_battle/warriorInfoText", text, "questionWindow_battle/warriorStatText", text, "questionWindow_battle/warriorImage", image);
+		Prefab("UIPanel/miniHpBar", "Panel", image, "Panel/hpText", text, "Panel/hpBar", typeof(Slider));
+		Prefab("UIPanel/damageText", "Panel/damageText", text);
+		Prefab("UIPanel/attackWindow", "attackWindow", anim, "attackWindow/button_escape", button, "attackWindow/button_magic", button, "attackWindow/button_item", button,
+			"attackWindow/button_pat", button, "attackWindow/button_attack", button);
+		Prefab("UIPanel/magicListWindow", new object[] { typeof(MagicListWindow), "magicListWindow_sub", anim }.Concat(Enumerable.Range(0, 3).SelectMany(i => new object[] {
+			"magicListWindow_sub/button_slot_" + i, typeof(Button), typeof(Image), "magicListWindow_sub/infoText_" + i, text,
+			"magicListWindow_sub/button_slot_" + i + "/pos_0", image, "magicListWindow_sub/button_slot_" + i + "/pos_1", image, "magicListWindow_sub/button_slot_" + i + "/pos_2", image })).ToArray());
+		Prefab("Magic/magicPlan", Enumerable.Range(0, 3).SelectMany(i => new object[] { "magicPlan_" + i, typeof(MeshRenderer) }).ToArray());
+		Prefab("UIPanel/getItemWindow", "getItemWindow", anim, "getItemWindow/itemImage", image, "getItemWindow/button_toHome", button,
+			"getItemWindow/button_close", button, "getItemWindow/button_close/Text", typeof(Text), typeof(SimpleUIText), "getItemWindow/nameText", text, "getItemWindow/infoText", text);
 		GameObject point = new GameObject("eventPoint");
 		point.transform.position = new Vector3(3, 0, 0);
 		point.AddComponent<SphereCollider>().isTrigger = true;
