@@ -142,7 +142,7 @@ public class JobsTests : Play {
 	}
 
 	[Fact]
-	public void ACaughtAnimalFollowsTheHeroAndAnotherOwnedPetIsChosenAtHome() {
+	public void ACaughtAnimalFollowsTheHeroAMountCarriesItAndAnotherOwnedPetIsChosenAtHome() {
 		DataSet ds = StartedGame("Field_forest_1");
 		PlayCenter pc = Field(ds);
 		Prefab("Play/Warrior/warrior_7", typeof(Animation));
@@ -158,6 +158,16 @@ public class JobsTests : Play {
 		Assert.Equal(new[] { "warrior_7" }, ds.myAnimals);
 		Assert.Equal("warrior_7", ds.nowAnimal);
 		Assert.InRange(pc.player.animal.transform.position.z, 3.5f, 5f);
+
+		Prefab("Play/Warrior/warrior_49", typeof(Animation), "ridingPoint");   // the table's mount carries the hero
+		pc.player.SetNewAnimal("warrior_49");
+		Engine.Frame();
+		Assert.True(pc.player.ridingMode);
+		Assert.Same(pc.player.transform, pc.player.animal.transform.parent);
+		Assert.Equal("riding", pc.player.GetComponent<Animator>().state);
+		pc.player.SetOffAnimal();
+		Assert.False(pc.player.ridingMode);
+		Assert.Null(GameObject.Find("myAnimal").transform.parent);
 
 		ds.myAnimals.Add("warrior_3");
 		Application.LoadLevel("Room"); Engine.Frame();
