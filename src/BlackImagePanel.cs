@@ -113,6 +113,7 @@ public class BlackImagePanel : MonoBehaviour {
 			this.nowImageName = imageName;
 		} else {
 			this.nowImageName = imageName;
+			this.imageFadeIn = false;
 			this.reset = true;
 		}
 	}
