@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Closing scene: picks one ending from switches and stats, records it, then plays timed narration
@@ -268,9 +269,8 @@ public class EndingPlan : MonoBehaviour {
         {
             if (textList[i].Trim().Length > 0)
             {
-                // A line without '^' throws here, and so does a non-numeric time under the current
-                // culture.
-                prologueTime[i] = float.Parse(textList[i].Split('^')[0]);
+                // A line without '^' throws here, and so does a non-numeric time.
+                prologueTime[i] = float.Parse(textList[i].Split('^')[0], CultureInfo.InvariantCulture);
                 prologueText[i] = textList[i].Split('^')[1];
             }
         }
@@ -289,6 +289,15 @@ public class EndingPlan : MonoBehaviour {
     void PlayBGM()
     {
         dataSet.PlayBGMSound(bgName);
+    }
+    void Update()
+    {
+        // A click advances dialogue only after ReleaseTalking, which stops the same click from
+        // skipping a line.
+        if(nowTalkWindow != null && !talking && Input.GetMouseButtonUp(0))
+        {
+            ShowText();
+        }
     }
     void FixedUpdate()
     {
@@ -332,12 +341,6 @@ public class EndingPlan : MonoBehaviour {
                 // normal line, or the "#hide" line's own time.
                 if (registered) Invoke("ShowText", registeredTime);
             }
-        }
-        // A click advances dialogue only after ReleaseTalking, which stops the same click from
-        // skipping a line.
-        if(nowTalkWindow != null && !talking && Input.GetMouseButtonUp(0))
-        {
-            ShowText();
         }
         if (endRogo)
         {
