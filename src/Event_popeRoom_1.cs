@@ -206,6 +206,7 @@ public class Event_popeRoom_1 : MonoBehaviour {
 				Invoke("DoEvent", 2f);
 				break;
 			case 1:
+				playerObj.transform.position = iniPos;
 				CameraToPlayer();
 				subStep ++;
 				break;
