@@ -11,7 +11,11 @@ public class GPGSManager : MonoBehaviour
 		get{
 			if(gs == null)
 			{
-				gs = new GPGSManager();
+				gs = FindObjectOfType<GPGSManager>();
+				if(gs == null)
+				{
+					gs = GameObject.Find("DataSet").AddComponent<GPGSManager>();
+				}
 			}
 			
 			return gs;

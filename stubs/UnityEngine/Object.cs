@@ -32,6 +32,7 @@ public class Object {
 	public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Instantiate(original, position, rotation);
 	public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, null);
 	public static Object FindObjectOfType(Type type) => Engine.Scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components).FirstOrDefault(c => type.IsInstanceOfType(c));
+	public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 }
 
 public sealed class GameObject : Object {
