@@ -283,15 +283,15 @@ public class ItemListButton : MonoBehaviour {
 			} else if (type.Contains ("allStatUp")) {
 				roomCenter.ShowInfoPopWindow (88);
 				GameObject.Find ("infoPopText").GetComponent<Text> ().text = GameObject.Find ("infoPopText").GetComponent<Text> ().text.Replace ("#power", power.ToString ());
-				// allStatUp power is a percentage. The message uses the raw value first, then it
-				// becomes a fraction. For example, 10 with maxHP 250 adds floor(25) = 25.
-				power = power * 0.01f;
-				dataSet.maxHP += Mathf.Floor(dataSet.maxHP * power);
-				dataSet.maxMP += Mathf.Floor(dataSet.maxMP * power);
-				dataSet.spellPoint += Mathf.Floor(dataSet.spellPoint * power);
-				dataSet.attackPoint += Mathf.Floor(dataSet.attackPoint * power);
-				dataSet.def += Mathf.Floor(dataSet.def * power);
-				dataSet.agility += Mathf.Floor(dataSet.agility * power);
+				// allStatUp power is a percentage. The message uses the raw value, and the stats use
+				// it as a fraction. For example, 10 with maxHP 250 adds floor(25) = 25.
+				float rate = power * 0.01f;
+				dataSet.maxHP += Mathf.Floor(dataSet.maxHP * rate);
+				dataSet.maxMP += Mathf.Floor(dataSet.maxMP * rate);
+				dataSet.spellPoint += Mathf.Floor(dataSet.spellPoint * rate);
+				dataSet.attackPoint += Mathf.Floor(dataSet.attackPoint * rate);
+				dataSet.def += Mathf.Floor(dataSet.def * rate);
+				dataSet.agility += Mathf.Floor(dataSet.agility * rate);
 				// Using this item sets story switch 153.
 				dataSet.switchList [153] = true;
 				dataSet.PlaySound ("warp_1");
