@@ -11,6 +11,7 @@ public class ItemMakePanel : MonoBehaviour {
     private GameObject nowBookButton;
     public GameObject nowItemButton;
     private Vector2 iniPos;
+    private Vector2 iniContentsSize;
     private Text magicBookTitle;
     public Image targetImage;
 
@@ -37,6 +38,7 @@ public class ItemMakePanel : MonoBehaviour {
         roomCenter = GameObject.Find("RoomCenter").GetComponent<RoomCenter>();
         GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
         contentsPanel = transform.Find("itemMakePanel_sub/contentsPanel/rectPanel").gameObject;
+        iniContentsSize = contentsPanel.GetComponent<RectTransform>().sizeDelta;
         GameObject.Find("button_closeItemMakePanel").GetComponent<ButtonBasic>().targetObj = GameObject.Find("RoomCenter").gameObject;
         magicBookTitle = GameObject.Find("infoText_magicBook").GetComponent<Text>();
         iniPos = GameObject.Find("iniPos").GetComponent<RectTransform>().anchoredPosition;
@@ -220,11 +222,12 @@ public class ItemMakePanel : MonoBehaviour {
             button_1.transform.localScale *= roomCenter.multiRatio * 0.9f;
             listNum++;
         }
-        // The integer division floors the row count. The height is only extended when there are 12
-        // or more entries, and it is added to the current size on every call.
+        // The row count is rounded up. The height is only extended when there are 12 or more
+        // entries, and it starts again from the original size on every call.
+        contentsPanel.GetComponent<RectTransform>().sizeDelta = iniContentsSize;
         if (listNum / 3 > 3)
         {
-            contentsPanel.GetComponent<RectTransform>().sizeDelta += new Vector2(0, 180 * (Mathf.Ceil(listNum / 3) - 1));
+            contentsPanel.GetComponent<RectTransform>().sizeDelta += new Vector2(0, 180 * (Mathf.Ceil(listNum / 3f) - 1));
         }
     }
 
