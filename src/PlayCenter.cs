@@ -1277,6 +1277,10 @@ public class PlayCenter : MonoBehaviour {
 			// animation.
 			closingPanel = true;
 			ArrangePanelList();
+			if(panelList.Count == 0){
+				closingPanel = false;
+				return;
+			}
 			GameObject obj = panelList[panelList.Count-1];
 			// Every panel made by CreateWindow must have a child named "<panel name>_sub" with an
 			// Animator, or this lookup fails.
