@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
+using System.Text.RegularExpressions;
 
 /// <summary>
 /// Opening story; each text line is "seconds^text", shown letter by letter while the picture
@@ -125,7 +126,6 @@ public class ProloguePlan : MonoBehaviour {
 				hideOk = true;
 			}
 			if (!hideStart){
-				paperText.text = prologueText[step].Replace('@','\n');
 				hideOk = false;
 					if (prologueText [step][wordStep] != '#') {
 						restTime = 0.03f;
@@ -152,6 +152,7 @@ public class ProloguePlan : MonoBehaviour {
 						wordStep += 2;
 					}
 
+				paperText.text = Regex.Replace(prologueText[step].Substring(0, Mathf.Min(wordStep, prologueText[step].Length)), "%[0-9]|#", "").Replace('@','\n');
 				if (wordStep < prologueText[step].Length) {
 						Invoke ("ShowText", restTime);
 				} else {

@@ -149,6 +149,7 @@ public static class Mathf {
 	public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
 	public static float Abs(float f) => Math.Abs(f);
 	public static int Abs(int i) => Math.Abs(i);
+	public static int Min(int a, int b) => Math.Min(a, b);
 	public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 	public static float Sign(float f) => f >= 0 ? 1 : -1;
 }

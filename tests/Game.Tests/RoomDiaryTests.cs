@@ -120,8 +120,8 @@ public class RoomDiaryTests : Play {
 		Screen.width = 300;
 		Engine.Frame();
 		Assert.Equal(300 / 394f, GameObject.Find("RightUpPanel/Panel").transform.localScale.x, 4);
-		// After the last line the skip button goes and the start button comes back on screen.
-		Assert.Equal(ShippedLines("SpecialEvent/prologue_kr.txt"), ShownTexts(() => GameObject.Find("button_skip") == null));
+		// Each line shows letter by letter; after the last line the skip button goes and the start button comes back on screen.
+		Assert.Equal(ShippedLines("SpecialEvent/prologue_kr.txt").SelectMany(l => Enumerable.Range(1, l.Length).Select(n => l.Substring(0, n))), ShownTexts(() => GameObject.Find("button_skip") == null));
 		Assert.Equal(Vector3.zero, start.transform.position);
 		start.DoAction();
 		Engine.RunFor(2);
