@@ -28,7 +28,7 @@ public class RunningCheck : MonoBehaviour {
 	}
 
 	void OnTriggerEnter(Collider hit){
-		if (hit.collider.gameObject.name == "goal") {
+		if (enabled && hit.collider.gameObject.name == "goal") {
 			if(this.gameObject.name!="player"){
 				// The player's check is switched off so a later player finish does not start a
 				// second event.

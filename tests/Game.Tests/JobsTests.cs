@@ -188,6 +188,26 @@ public class JobsTests : Play {
 	}
 
 	[Fact]
+	public void ARaceWonByTheOtherRacerStartsOnlyItsEventWhenTheHeroArrivesLater() {
+		DataSet ds = StartedGame("Field_forest_1");
+		TalkWindowPrefab();
+		PlayCenter pc = Field(ds);
+		Engine.Frame();
+		GameObject goal = new GameObject("goal"); goal.AddComponent<BoxCollider>(); goal.transform.position = new Vector3(20, 0, 20);
+		GameObject runa = new GameObject("ridingRuna", typeof(Animation), typeof(NavMeshAgent));
+		// As the race scene sets the two racers off.
+		RunningCheck heroCheck = pc.player.gameObject.AddComponent<RunningCheck>(); heroCheck.eventNum = 159; heroCheck.targetObj = runa;
+		runa.AddComponent<RunningCheck>().eventNum = 158;
+		Engine.Frame();
+		runa.transform.position = goal.transform.position;
+		Engine.Frame();
+		pc.player.transform.position = goal.transform.position;
+		Engine.Frame();
+		Assert.Equal(new[] { 158 }, runa.GetComponents<FieldEvent>().Select(e => e.eventNum));
+		NoErrors();
+	}
+
+	[Fact]
 	public void ATentFromTheBagRestsTheNightAndGoingHomeEndsInTheRoomWithTheDayNotice() {
 		DataSet ds = StartedGame("Field_forest_1");
 		ds.itemList.Remove("tent-n"); ds.fieldBag.Add("tent-n");
