@@ -319,7 +319,7 @@ public class Warrior : MonoBehaviour {
 				targetWarrior.GetComponent<Warrior> ().GetDamage (myPower);
 				dataSet.PlaySound ("punch_1");
 				motherPoint.ShakeScreen (0.5f, 0.06f);
-				registeredDamage3=0;
+				targetWarrior.GetComponent<Warrior>().registeredDamage3=0;
 				myPower=0;
 
 				// The battle only ends or moves on here when no registered damage is pending on
@@ -753,7 +753,9 @@ public class Warrior : MonoBehaviour {
 	void RunAway(){
 		// The run is sped up and the agent aimed 3 units ahead of the player. runningAway is set
 		// 0.1 s later, after which Update destroys the warrior near that point.
-		animator ["run"].speed = 2;
+		if (animator) {
+			animator ["run"].speed = 2;
+		}
 		agent.speed = player.runSpeed*1.2f;
 		agent.destination = player.transform.position+player.transform.TransformDirection (Vector3.forward) * 3f;
 		AniCrossFade ("run", 0.5f);

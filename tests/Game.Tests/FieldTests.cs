@@ -54,9 +54,9 @@ public class FieldTests : Play {
 
 	// The point's enemy, 5 ahead of the hero, as SetWarrior arms it: a shooter (its pat says so). Warrior is left
 	// disabled so its Start (which finds the battle UI) does not run; Invoke still reaches it, as in Unity.
-	Warrior Enemy(FieldEvent point) {
+	Warrior Enemy(FieldEvent point, Type animation = null) {
 		GameObject e = Obj("warrior_18/mouth").transform.parent.gameObject;
-		e.transform.position = new Vector3(0, 0, 5); e.AddComponent<Animation>();
+		e.transform.position = new Vector3(0, 0, 5); e.AddComponent(animation ?? typeof(Animation));
 		Warrior w = e.AddComponent<Warrior>(); w.enabled = false;
 		SetField(w, "agent", e.AddComponent<NavMeshAgent>()); SetField(w, "dataSet", ds); SetField(w, "playCenter", pc);
 		SetField(w, "player", hero); SetField(w, "playerObj", hero.gameObject); SetField(w, "shooter", true); SetField(w, "magicName", "ball,fire_1");
@@ -236,6 +236,32 @@ public class FieldTests : Play {
 		hero.attackMotion(w.gameObject);   // as the point's DoAttack calls it; the dash runs in the hero's Update
 		Engine.RunFor(1f);
 		Assert.True(w.hp < 100);
+		NoErrors();
+	}
+
+	[Fact]
+	public void ACompanionsHitLetsTheTurnEndWhenTheHerosSpellLandsAfterIt() {
+		FieldEvent point = Point();
+		SetField(point, "mainCamera", GameObject.Find("mainCamera"));   // the hit shakes it
+		Warrior enemy = Enemy(point);
+		enemy.hp = enemy.maxHp = 1000;
+		enemy.hpBar = Obj("enemyHpBar/Panel/hpBar", typeof(Slider)).transform.root.gameObject; Obj("enemyHpBar/Panel/hpText", typeof(Text));
+		Warrior companion = new GameObject("warrior_52").AddComponent<Warrior>(); companion.enabled = false;
+		SetField(companion, "dataSet", ds); SetField(companion, "targetWarrior", enemy.gameObject); companion.motherPoint = point;
+		SetField(companion, "myPower", 100f); enemy.registeredDamage3 = 100;   // as its CheckTurn arms a punch
+		enemy.registeredDamage = 30;   // the hero's spell on its way
+		companion.SendMessage("AttackShake");
+		enemy.SendMessage("OnParticleCollision");
+		Assert.True(Field<bool>(enemy, "autoEndTiming"));   // the turn ends
+		NoErrors();
+	}
+
+	[Fact]
+	public void AWarriorWithAnAnimatorRunsAway() {
+		Warrior w = Enemy(Point(), typeof(Animator));
+		w.SendMessage("RunAway");
+		Engine.RunFor(0.2f);
+		Assert.True(Field<bool>(w, "runningAway"));
 		NoErrors();
 	}
 
