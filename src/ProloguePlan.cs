@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 /// <summary>
 /// Opening story; each text line is "seconds^text", shown letter by letter while the picture
@@ -54,7 +55,7 @@ public class ProloguePlan : MonoBehaviour {
 		prologueTime = new float[texts2.Count];
 		for (int a=0; a<texts2.Count; a++) {
 			if (texts2[a].Trim ().Length > 0) {
-				prologueTime [a] = float.Parse (texts2 [a].Split ('^') [0]);
+				prologueTime [a] = float.Parse (texts2 [a].Split ('^') [0], CultureInfo.InvariantCulture);
 				prologueText [a] = texts2 [a].Split ('^') [1];
 			}
 		}

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
+using System.Globalization;
 
 /// <summary>
 /// Runs the scripted event list one line at a time; each line is "name=value", and steps that wait
@@ -385,7 +386,7 @@ public class WorldEvent : MonoBehaviour
 		case "waitSecond":
 			// The delayed DoNextStep ignores touchLock, so the script continues even without a
 			// tap.
-			Invoke ("DoNextStep",float.Parse(commandList[1]));
+			Invoke ("DoNextStep",float.Parse(commandList[1], CultureInfo.InvariantCulture));
 			break;
 		case "miniTalk":
 			MiniTalk(commandList[1].Split('>')[0],int.Parse(commandList[1].Split('>')[1]));
