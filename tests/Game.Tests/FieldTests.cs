@@ -266,6 +266,18 @@ public class FieldTests : Play {
 	}
 
 	[Fact]
+	public void APanelThatClosedItselfLeavesTheNextOneClosableThroughPlayCenter() {
+		// A field question panel with its own close plays its animation, whose end removes it while it is still listed.
+		GameObject asked = new GameObject("questionPanel"); pc.panelList.Add(asked);
+		UnityEngine.Object.Destroy(asked); Engine.Frame();
+		pc.CloseWindow();
+		GameObject pause = Obj("pausePanel/pausePanel_sub", typeof(Animator)).transform.parent.gameObject; pc.panelList.Add(pause);
+		pc.CloseWindow();
+		Assert.Equal("panelAnimation_basic_close", pause.transform.Find("pausePanel_sub").GetComponent<Animator>().state);
+		NoErrors();
+	}
+
+	[Fact]
 	public void AnHpMpPotionFromTheFieldBagShowsTheNewManaOnTheBar() {
 		ds.maxHP = 100; ds.nowHp = 50; ds.maxMP = 100; ds.nowMp = 10;
 		ds.fieldBag = new List<string> { "potion-hm_1" };
