@@ -86,7 +86,7 @@ public class Event_justice_2 : MonoBehaviour {
 	{
 		// Only runs when the FieldEvent's current entry names this scene; it then skips talk lines
 		// up to the next "event:" line, checking at most 50 lines.
-		if(touchLock==false && (bool)GetComponent<FieldEvent>() && GetComponent<FieldEvent>().myEvent[GetComponent<FieldEvent>().step].Contains(fileName.Substring(  5,fileName.Length-8)))
+		if(touchLock==false && GetComponent<FieldEvent>() && GetComponent<FieldEvent>().myEvent[GetComponent<FieldEvent>().step].Contains(fileName.Substring(  5,fileName.Length-8)))
 		{
 			skipTalkChecking = true;
 			for(int i=0; i < 50; i++)

@@ -85,7 +85,7 @@ public class Event_justice_3 : MonoBehaviour {
 	
 	void CheckSkipTalk_component()
 	{
-		if(touchLock==false && (bool)GetComponent<FieldEvent>() && GetComponent<FieldEvent>().myEvent[GetComponent<FieldEvent>().step].Contains(fileName.Substring(  5,fileName.Length-8)))
+		if(touchLock==false && GetComponent<FieldEvent>() && GetComponent<FieldEvent>().myEvent[GetComponent<FieldEvent>().step].Contains(fileName.Substring(  5,fileName.Length-8)))
 		{
 			skipTalkChecking = true;
 			for(int i=0; i < 50; i++)

@@ -79,7 +79,7 @@ public class Event_runa_1 : MonoBehaviour {
 		// Only when the current field event names this scene, found by cutting the first 5 and
 		// last 3 characters from fileName, are talk lines skipped up to the next event line, at
 		// most 50 of them.
-		if(!touchLock && (bool)GetComponent<FieldEvent>() && GetComponent<FieldEvent>().myEvent[GetComponent<FieldEvent>().step].Contains(fileName.Substring(5, fileName.Length-8))) {
+		if(!touchLock && GetComponent<FieldEvent>() && GetComponent<FieldEvent>().myEvent[GetComponent<FieldEvent>().step].Contains(fileName.Substring(5, fileName.Length-8))) {
 			skipTalkChecking = true;
 			for(int i=0; i<50; i++) {
 				string[] temp = eventList[eventStep].Split(new char[]{':'});
@@ -181,7 +181,7 @@ public class Event_runa_1 : MonoBehaviour {
 		targetObj = tObj;
 		// The agent is disabled during a direct slide so navigation does not pull the object back;
 		// the stages that follow re-enable it.
-		if((bool)targetObj.GetComponent<NavMeshAgent>()) {
+		if(targetObj.GetComponent<NavMeshAgent>()) {
 			targetObj.GetComponent<NavMeshAgent>().enabled = false;
 		}
 		speed = sp;
@@ -478,7 +478,7 @@ public class Event_runa_2 : MonoBehaviour {
 	}
 	
 	void CheckSkipTalk_component() {
-		if(!touchLock && (bool)GetComponent<FieldEvent>() && GetComponent<FieldEvent>().myEvent[GetComponent<FieldEvent>().step].Contains(fileName.Substring(5, fileName.Length-8))) {
+		if(!touchLock && GetComponent<FieldEvent>() && GetComponent<FieldEvent>().myEvent[GetComponent<FieldEvent>().step].Contains(fileName.Substring(5, fileName.Length-8))) {
 			skipTalkChecking = true;
 			for(int i=0; i<50; i++) {
 				string[] temp = eventList[eventStep].Split(new char[]{':'});

@@ -121,7 +121,7 @@ public class FieldEvent : MonoBehaviour
         this.step = 0;
         this.paperTextStep = 0;
         // A waypoint's fixed event number is used only when none was assigned.
-        if (this.eventNum == 0 && (bool) this.GetComponent<Setting_wayPoint>() &&
+        if (this.eventNum == 0 && this.GetComponent<Setting_wayPoint>() &&
             this.GetComponent<Setting_wayPoint>().solidEventNum != 0)
             this.eventNum = this.GetComponent<Setting_wayPoint>().solidEventNum;
         this.player = GameObject.Find("player").GetComponent<Player_play>();
@@ -141,7 +141,7 @@ public class FieldEvent : MonoBehaviour
         this.SetWarrior();
         // The object named in column 1 is spawned at this point facing iniAngle, unless one is
         // already assigned or the column is "-".
-        if (this.obj == (Object) null && this.warriorLocation != "-")
+        if (this.obj == null && this.warriorLocation != "-")
             this.obj =
                 Object.Instantiate(Resources.Load(this.warriorLocation) as GameObject, this.transform.position,
                     Quaternion.Euler(0.0f, this.iniAngle, 0.0f)) as GameObject;
@@ -172,7 +172,7 @@ public class FieldEvent : MonoBehaviour
         // below are filled.
         if (this.warriorID != "-")
         {
-            if (this.obj == (Object) null)
+            if (this.obj == null)
                 this.obj =
                     Object.Instantiate(Resources.Load(this.warriorLocation) as GameObject, this.transform.position,
                         Quaternion.Euler(0.0f, this.iniAngle, 0.0f)) as GameObject;
@@ -182,7 +182,7 @@ public class FieldEvent : MonoBehaviour
                 // Warriors get a navmesh agent, layer 8, a collider and a Warrior component added
                 // at run time. The stats come from SetStat with the warrior's ID.
                 this.GetComponent<SphereCollider>().radius = 0.3f;
-                if (this.obj.GetComponent<NavMeshAgent>() == (Object) null)
+                if (this.obj.GetComponent<NavMeshAgent>() == null)
                     this.obj.AddComponent("NavMeshAgent");
                 this.obj.GetComponent<NavMeshAgent>().radius = 0.1f;
                 this.obj.GetComponent<NavMeshAgent>().speed = 1.5f;
@@ -254,7 +254,7 @@ public class FieldEvent : MonoBehaviour
         // 0.5, 0.7, 0.9, 1.1, and is then set to 1 on the next frame.
         if (this.recoverVolume)
         {
-            if ((double) this.dataSet.audio.volume < 1.0)
+            if (this.dataSet.audio.volume < 1f)
             {
                 this.dataSet.audio.volume += 0.2f;
             }
@@ -307,7 +307,7 @@ public class FieldEvent : MonoBehaviour
 
             // Arrival for "runToTarget" is a remaining distance under 0.1. The agent speed is
             // zeroed before the script moves on, so the player does not keep sliding.
-            if (this.destinationEvent && (double) this.agent.remainingDistance < 0.100000001490116)
+            if (this.destinationEvent && this.agent.remainingDistance < 0.1f)
             {
                 this.agent.speed = 0f;
                 this.player.Animate("idle", 0.1f);
@@ -318,7 +318,7 @@ public class FieldEvent : MonoBehaviour
 
             if (this.cameraZoomIn)
             {
-                if ((double) this.mainCamera.GetComponent<Camera>().orthographicSize > 1.0)
+                if (this.mainCamera.GetComponent<Camera>().orthographicSize > 1f)
                     this.mainCamera.GetComponent<Camera>().orthographicSize -= 0.05f;
                 else
                     this.cameraZoomIn = false;
@@ -336,21 +336,21 @@ public class FieldEvent : MonoBehaviour
                 {
                     if (this.cameraTargetMoving || this.battleMode)
                     {
-                        if ((double) this.mainCamera.GetComponent<Camera>().orthographicSize < 2.20000004768372)
+                        if (this.mainCamera.GetComponent<Camera>().orthographicSize < 2.2f)
                             this.mainCamera.GetComponent<Camera>().orthographicSize += 0.05f;
                     }
-                    else if ((double) this.mainCamera.GetComponent<Camera>().orthographicSize > 1.0)
+                    else if (this.mainCamera.GetComponent<Camera>().orthographicSize > 1f)
                         this.mainCamera.GetComponent<Camera>().orthographicSize -= 0.05f;
                 }
                 else if (this.magicCameraOut)
                 {
-                    if ((double) this.mainCamera.GetComponent<Camera>().orthographicSize < 1.5)
+                    if (this.mainCamera.GetComponent<Camera>().orthographicSize < 1.5f)
                         this.mainCamera.GetComponent<Camera>().orthographicSize += 0.05f;
                 }
-                else if ((double) this.mainCamera.GetComponent<Camera>().orthographicSize > 1.0)
+                else if (this.mainCamera.GetComponent<Camera>().orthographicSize > 1f)
                     this.mainCamera.GetComponent<Camera>().orthographicSize -= 0.05f;
 
-                if ((double) Vector3.Distance(this.mainCamera.transform.position, this.cameraDestination) < 0.00999999977648258)
+                if (Vector3.Distance(this.mainCamera.transform.position, this.cameraDestination) < 0.01f)
                 {
                     this.mainCamera.transform.position = this.cameraDestination;
                     this.cameraMoving = false;
@@ -366,7 +366,7 @@ public class FieldEvent : MonoBehaviour
                     }
                 }
             }
-            else if (cameraToObjTarget != (Object) null && !screenShake)
+            else if (cameraToObjTarget != null && !screenShake)
             {
                 this.mainCamera.transform.position = this.cameraToObjTarget.transform.position + this.cameraPosR;
             }
@@ -393,14 +393,14 @@ public class FieldEvent : MonoBehaviour
         {
             // While shakeTime stays at 100 or above the countdown never runs, so the shake lasts
             // until something else clears screenShake or lowers shakeTime.
-            if ((double) this.shakeTime > 0.0)
+            if (this.shakeTime > 0f)
             {
                 // Random.Range with ints returns -3 to 2, so every offset is a whole multiple of
                 // shakePower. The camera is set from the saved position rather than accumulated,
                 // so it cannot drift.
                 this.mainCamera.transform.position = this.nowCameraOriPos + new Vector3(Random.Range(-3, 3)*this.shakePower,
                     Random.Range(-3, 3)*this.shakePower, Random.Range(-3, 3)*this.shakePower);
-                if ((double) this.shakeTime < 100.0)
+                if (this.shakeTime < 100f)
                 {
                     this.shakeTime -= Time.deltaTime;
                     // Power fades in line with the remaining time. Example: time 0.5 and power
@@ -498,16 +498,16 @@ public class FieldEvent : MonoBehaviour
             // Outside battle, the monster either yields and the script advances, or a closing line
             // is picked by its loss chance: above 70 gives talk 7, above 50 gives talk 6, and
             // otherwise talk 4.
-            if ((bool) this.obj.GetComponent<Monster>().GetDamage(this.dataSet.spellPoint + this.dataSet.readConStat(this.dataSet.spellPoint + this.player.animalUpSpellPoint)))
+            if (this.obj.GetComponent<Monster>().GetDamage(this.dataSet.spellPoint + this.dataSet.readConStat(this.dataSet.spellPoint + this.player.animalUpSpellPoint)))
             {
                 this.DoNextEvent();
             }
             else
             {
                 float lossChance = this.obj.GetComponent<Monster>().lossChance;
-                if ((double) lossChance > 70.0)
+                if (lossChance > 70f)
                     this.nowTalkNum = 7;
-                else if ((double) lossChance > 50.0)
+                else if (lossChance > 50f)
                     this.nowTalkNum = 6;
                 else
                     this.nowTalkNum = 4;
@@ -555,7 +555,7 @@ public class FieldEvent : MonoBehaviour
     {
         this.playCenter.CloseBattleWindow();
         this.playCenter.CloseAttackWindow();
-        if ((bool) GameObject.Find("enemyHpBar"))
+        if (GameObject.Find("enemyHpBar"))
             Object.Destroy(GameObject.Find("enemyHpBar").gameObject);
         this.DestroyTurnRing();
         this.battleMode = false;
@@ -575,7 +575,7 @@ public class FieldEvent : MonoBehaviour
         this.cameraTargetMoving = false;
         this.battleAction = false;
         this.playCenter.cInfoButton.interactable = true;
-        this.dataSet.condition += (float)needTime;
+        this.dataSet.condition += needTime;
         this.player.DestroyEffect();
         this.playCenter.battleMode = false;
         if (!this.musicConstant)
@@ -601,7 +601,7 @@ public class FieldEvent : MonoBehaviour
     /// </summary>
     public void NextBattleTurnOK()
     {
-        if (this.playCenter.attackWindow != (Object) null)
+        if (this.playCenter.attackWindow != null)
             return;
         this.battleAction = false;
         this.checkTurn = true;
@@ -618,7 +618,7 @@ public class FieldEvent : MonoBehaviour
         this.dontNext = true;
         this.CameraToPlayer();
         // An HP of zero or below ends the battle. Otherwise the next turn check is queued.
-        if ((double) this.warrior.hp <= 0.0)
+        if (this.warrior.hp <= 0f)
             this.EndBattle();
         else
             this.NextBattleTurnOK();
@@ -656,7 +656,7 @@ public class FieldEvent : MonoBehaviour
     private void Magic(int i)
     {
         this.animator.CrossFade("magic_1", 0.2f);
-        if ((double) this.dataSet.nowMp >= (double) this.nowNeedMp)
+        if (this.dataSet.nowMp >= this.nowNeedMp)
         {
             this.dontNext = true;
             this.nowMagicNum = i;
@@ -702,13 +702,13 @@ public class FieldEvent : MonoBehaviour
     private void OperateBattle()
     {
         this.cameraToObjTarget = null;
-        if (this.turnRing == (Object) null)
+        if (this.turnRing == null)
             this.turnRing =
                 Object.Instantiate(Resources.Load("Play/turnRing") as GameObject, this.transform.position,
                     Quaternion.Euler(-90f, 0.0f, 0.0f)) as GameObject;
         if (!this.battleAction)
             this.playCenter.reflect2On = false;
-        if ((double) this.dataSet.nowHp > 0.0)
+        if (this.dataSet.nowHp > 0f)
         {
             this.player.Animate("idle_battle", 0.2f);
             if (this.animalTurnChecking)
@@ -717,7 +717,7 @@ public class FieldEvent : MonoBehaviour
                 // acts, and battleAction is set only if it does.
                 if (this.animalTurnByPlayer)
                 {
-                    if (this.player.animal != (Object) null)
+                    if (this.player.animal != null)
                     {
                         if (this.player.animal.GetComponent<Warrior>()
                             .CheckTurn(true, this.obj, this.gameObject))
@@ -736,7 +736,7 @@ public class FieldEvent : MonoBehaviour
 
                 if (this.animalTurnByWarrior)
                 {
-                    if (this.player.animal != (Object) null)
+                    if (this.player.animal != null)
                     {
                         if (this.player.animal.GetComponent<Warrior>()
                             .CheckTurn(false, this.obj, this.gameObject))
@@ -769,7 +769,7 @@ public class FieldEvent : MonoBehaviour
                     // W=15: 10<15 so the warrior acts and P=20. Then 20>=15 so the player acts and
                     // W=30. Then the warrior acts and P=30. Then 30>=30 so the player acts and
                     // W=45. A tie goes to the player.
-                    if ((double) this.playerTurnTime >= (double) this.warriorTurnTime)
+                    if (this.playerTurnTime >= this.warriorTurnTime)
                     {
                         this.warriorTurnTime += this.agility;
                         this.playerTurn = true;
@@ -787,13 +787,13 @@ public class FieldEvent : MonoBehaviour
 
                 if (this.playerTurn)
                 {
-                    if ((double) this.warrior.hp > 0.0)
+                    if (this.warrior.hp > 0f)
                     {
                         this.turnRing.transform.position = this.playerObj.transform.position + new Vector3(0.0f, 0.1f, 0.0f);
                         this.turnRing.transform.SetParent(this.playerObj.transform);
                         // A companion or spirit schedules its own follow-up, which is handled on
                         // the next tick.
-                        if ((bool) this.player.animal ||
+                        if (this.player.animal ||
                             this.player.spiritMode)
                         {
                             this.animalTurnByPlayer = true;
@@ -870,7 +870,7 @@ public class FieldEvent : MonoBehaviour
         this.warrior.Attack();
         // Without a companion, the warrior's turn ends with its attack. With one, the companion
         // reacts next.
-        if (!(bool) this.player.animal)
+        if (!this.player.animal)
             return;
 
         this.animalTurnByPlayer = false;
@@ -911,9 +911,9 @@ public class FieldEvent : MonoBehaviour
         // again.
         this.playerTurnTime = player.agility + player.patAgilityEffect + player.patAgilityEffect2;
         this.warriorTurnTime = agility;
-        if ((bool) this.turnRing)
-            Object.Destroy((Object) this.turnRing);
-        if ((bool) this.playCenter.attackWindow)
+        if (this.turnRing)
+            Object.Destroy(this.turnRing);
+        if (this.playCenter.attackWindow)
             this.playCenter.battleWindow.GetComponent<Animator>().Play("statWindow_close");
         this.player.Animate("run", 0.5f);
         // The player steps one unit straight away from the warrior.
@@ -927,7 +927,7 @@ public class FieldEvent : MonoBehaviour
         // Talk 16, if already chosen, is kept. Otherwise the escape line, talk 15, is used.
         if (this.nowTalkNum != 16)
             this.nowTalkNum = 15;
-        if ((bool) GameObject.Find("enemyHpBar"))
+        if (GameObject.Find("enemyHpBar"))
             Object.Destroy(GameObject.Find("enemyHpBar").gameObject);
         this.playCenter.EndBattle();
         this.battleMode = false;
@@ -939,8 +939,8 @@ public class FieldEvent : MonoBehaviour
 
     private void DestroyTurnRing()
     {
-        if ((bool) this.turnRing)
-            Object.Destroy((Object) this.turnRing);
+        if (this.turnRing)
+            Object.Destroy(this.turnRing);
     }
 
     private void SetAnimalIdle()
@@ -950,7 +950,7 @@ public class FieldEvent : MonoBehaviour
 
     private void PutMagicCircle()
     {
-        if ((bool) this.obj)
+        if (this.obj)
         {
             this.playerObj.transform.LookAt(this.obj.transform.position);
             this.playerObj.transform.rotation = Quaternion.Euler(0.0f,
@@ -988,7 +988,7 @@ public class FieldEvent : MonoBehaviour
 
         // An unknown effect name falls back to "magic_1". A put time of 0 means the default of 0.7
         // s.
-        if (Resources.Load("Magic/" + this.magicSpriteName) == (Object) null)
+        if (Resources.Load("Magic/" + this.magicSpriteName) == null)
             this.magicSpriteName = "magic_1";
         circle.transform.localScale *= this.circleSize;
         this.nowMagic = Resources.Load("Magic/" + this.magicSpriteName) as GameObject;
@@ -1112,12 +1112,12 @@ public class FieldEvent : MonoBehaviour
                     this.DoNextEvent();
                     break;
                 case "destroyTarget":
-                    if ((bool) GameObject.Find(strArray[1]))
-                        Object.Destroy((Object) GameObject.Find(strArray[1]).gameObject);
+                    if (GameObject.Find(strArray[1]))
+                        Object.Destroy(GameObject.Find(strArray[1]).gameObject);
                     this.DoNextEvent();
                     break;
                 case "setHP1":
-                    if ((double) this.dataSet.nowHp == 0.0)
+                    if (this.dataSet.nowHp == 0f)
                     {
                         this.dataSet.nowHp = 1f;
                         this.player.SetMPHPBar();
@@ -1169,7 +1169,7 @@ public class FieldEvent : MonoBehaviour
                     }
                     break;
                 case "destroy":
-                    Object.Destroy((Object) this.gameObject);
+                    Object.Destroy(this.gameObject);
                     break;
                 case "musicConstant":
                     if (strArray[1] == "true")
@@ -1228,7 +1228,7 @@ public class FieldEvent : MonoBehaviour
                     break;
                 case "reload":
                     // Undoes the turn made by "lookPlayer" before the point is rebuilt.
-                    if (this.toIniAngle && (bool) this.obj)
+                    if (this.toIniAngle && this.obj)
                         this.obj.transform.rotation = Quaternion.Euler(0.0f, this.reloadIniAngle, 0.0f);
                     this.dontNext = false;
                     this.cameraMoving = false;
@@ -1240,7 +1240,7 @@ public class FieldEvent : MonoBehaviour
                     this.player.agent.destination = this.playerObj.transform.position;
                     this.player.cameraDontMove = false;
                     this.dataSet.AddFieldTime(this.needTime);
-                    if ((bool) this.GetComponent<Setting_wayPoint_multi>())
+                    if (this.GetComponent<Setting_wayPoint_multi>())
                     {
                         Setting_wayPoint_multi component = this.GetComponent<Setting_wayPoint_multi>();
                         if (component.switchNum.Length > 0)
@@ -1251,10 +1251,10 @@ public class FieldEvent : MonoBehaviour
                             for (int index = 0; index < component.switchNum.Length; ++index)
                             {
                                 if (this.dataSet.switchList[
-                                    (int)component.switchNum[component.switchNum.Length - index - 1]])
+                                    component.switchNum[component.switchNum.Length - index - 1]])
                                 {
                                     this.GetComponent<FieldEvent>().eventNum =
-                                        (int)component.switchEventNum[component.switchNum.Length - index - 1];
+                                        component.switchEventNum[component.switchNum.Length - index - 1];
                                     break;
                                 }
                             }
@@ -1290,7 +1290,7 @@ public class FieldEvent : MonoBehaviour
                     // and the script still advances.
                     if (strArray[1] != "nowObj")
                     {
-                        if ((bool) GameObject.Find(strArray[1]))
+                        if (GameObject.Find(strArray[1]))
                             obj = GameObject.Find(strArray[1]);
                     }
                     else
@@ -1298,12 +1298,12 @@ public class FieldEvent : MonoBehaviour
                         obj = this.gameObject;
                     }
 
-                    if (obj != (Object) null)
+                    if (obj != null)
                     {
                         // The legacy Animation component is tried before Animator.
-                        if ((bool) obj.GetComponent<Animation>())
+                        if (obj.GetComponent<Animation>())
                             obj.GetComponent<Animation>().Play(strArray[2]);
-                        else if ((bool) obj.GetComponent<Animator>())
+                        else if (obj.GetComponent<Animator>())
                             obj.GetComponent<Animator>().Play(strArray[2]);
                     }
 
@@ -1329,7 +1329,7 @@ public class FieldEvent : MonoBehaviour
                     // Low condition speeds up the battle start effect. Example: condition 5 gives
                     // (20-5)×0.01=0.15, and condition 20 or more gives 0.
                     float num2 = (20f - this.dataSet.condition)*0.01f;
-                    if ((double) num2 < 0.0)
+                    if (num2 < 0f)
                         num2 = 0.0f;
                     this.player.conditionEffect = num2;
                     this.player.patAgilityEffect = 0.0f;
@@ -1345,7 +1345,7 @@ public class FieldEvent : MonoBehaviour
                         this.player.spiritMode = true;
                     // A companion that is walking beside the player runs to the player's right and
                     // goes idle after 0.7 s. A ridden one is left alone.
-                    if (!this.player.ridingMode && (bool)this.player.animal)
+                    if (!this.player.ridingMode && this.player.animal)
                     {
                         this.player.animal.GetComponent<Animation>().Play("run");
                         this.player.animal.GetComponent<NavMeshAgent>().destination = this.playerObj.transform.position + this.playerObj.transform.TransformDirection(Vector3.right);
@@ -1422,8 +1422,8 @@ public class FieldEvent : MonoBehaviour
                     this.agent.speed = this.player.walkSpeed;
                     this.playCenter.EventEnd();
                     this.player.EndEventAndRestartFinding();
-                    if ((bool) this.obj)
-                        Object.Destroy((Object) this.obj);
+                    if (this.obj)
+                        Object.Destroy(this.obj);
                     this.dataSet.AddFieldTime(this.needTime);
                     // The point is removed 1.1 s later. WorldEventCheck at 1 s runs first while
                     // the object still exists.
@@ -1452,7 +1452,7 @@ public class FieldEvent : MonoBehaviour
                     break;
                 case "spendHp":
                     // HP equal to the cost is enough.
-                    if ((double) this.dataSet.nowHp >= (double) this.needHp)
+                    if (this.dataSet.nowHp >= this.needHp)
                     {
                         this.player.SpendHp(this.needHp);
                         this.DoNextEvent();
@@ -1506,7 +1506,7 @@ public class FieldEvent : MonoBehaviour
                     }
                     // A freshly added component receives its file after AddComponent. Its own
                     // start has to pick it up, since no start call is made here.
-                    if (this.GetComponent<Event_part2_6>() == (Object) null)
+                    if (this.GetComponent<Event_part2_6>() == null)
                     {
                         this.gameObject.AddComponent("Event_part2_6");
                         this.GetComponent<Event_part2_6>().talkingListFile = strArray[2];
@@ -1527,10 +1527,10 @@ public class FieldEvent : MonoBehaviour
     {
         this.cameraToObjTarget = null;
         this.cameraTargetMoving = false;
-        if (this.catchAnimal && this.obj != (Object) null)
-            Object.Destroy((Object) this.obj);
+        if (this.catchAnimal && this.obj != null)
+            Object.Destroy(this.obj);
         // The agent and player object are fetched again if setup never ran.
-        if (this.agent == (Object) null)
+        if (this.agent == null)
         {
             this.agent = this.player.GetComponent<NavMeshAgent>();
             this.playerObj = GameObject.Find("player").gameObject;
@@ -1564,7 +1564,7 @@ public class FieldEvent : MonoBehaviour
         this.player.agent.destination = this.playerObj.transform.position;
         this.player.cameraDontMove = false;
         this.dataSet.AddFieldTime(this.needTime);
-        if ((bool) this.GetComponent<Setting_wayPoint_multi>())
+        if (this.GetComponent<Setting_wayPoint_multi>())
         {
             Setting_wayPoint_multi component = this.GetComponent<Setting_wayPoint_multi>();
             if (component.switchNum.Length > 0)
@@ -1572,10 +1572,10 @@ public class FieldEvent : MonoBehaviour
                 for (int index = 0; index < component.switchNum.Length; ++index)
                 {
                     if (this.dataSet.switchList[
-                        (int)component.switchNum[component.switchNum.Length - index - 1]])
+                        component.switchNum[component.switchNum.Length - index - 1]])
                     {
                         this.GetComponent<FieldEvent>().eventNum =
-                            (int)component.switchEventNum[component.switchNum.Length - index - 1];
+                            component.switchEventNum[component.switchNum.Length - index - 1];
                         break;
                     }
                 }
@@ -1623,7 +1623,7 @@ public class FieldEvent : MonoBehaviour
         if (!this.cancel)
         {
             if (this.type != "merchant" && this.type != "event_noDestroy")
-                Object.Destroy((Object) this.gameObject);
+                Object.Destroy(this.gameObject);
             else
                 this.locking = true;
         }
@@ -1635,7 +1635,7 @@ public class FieldEvent : MonoBehaviour
 
     private void DestroyEvent()
     {
-        Object.Destroy((Object) this.gameObject);
+        Object.Destroy(this.gameObject);
     }
 
     /// <summary>
@@ -1676,7 +1676,7 @@ public class FieldEvent : MonoBehaviour
         this.player.cameraDontMove = true;
         this.cameraMoving = true;
         // With no spawned object, the point itself is used as the target.
-        if (this.obj == (Object) null)
+        if (this.obj == null)
             this.obj = this.gameObject;
         if (!this.lookLock)
             this.obj.transform.LookAt(this.playerObj.transform.position);
@@ -1784,7 +1784,7 @@ public class FieldEvent : MonoBehaviour
         if (!this.setting || !this.startOK || this.eventStarting ||
             (this.playCenter.eventing || hit.collider.gameObject.name != "player"))
             return;
-        if (this.player == (Object) null)
+        if (this.player == null)
         {
             this.playerObj = GameObject.Find("player").gameObject;
             this.player = this.playerObj.GetComponent<Player_play>();
@@ -1823,7 +1823,7 @@ public class FieldEvent : MonoBehaviour
     {
         // Steps never advance while the attack window is open. Calls made then are dropped, not
         // queued.
-        if (!(this.playCenter.attackWindow == (Object) null))
+        if (this.playCenter.attackWindow != null)
             return;
         ++this.step;
         this.RunEvent(this.step);
@@ -1837,7 +1837,7 @@ public class FieldEvent : MonoBehaviour
     private void SetAnimal()
     {
         this.dataSet.nowAnimal = this.warriorID;
-        Object.Destroy((Object) this.obj);
+        Object.Destroy(this.obj);
         this.Invoke("SetPlayerAnimal", 0.1f);
         // The caught animal's model is destroyed and the player's companion is created 0.1 s
         // later. The script moves on at once.
