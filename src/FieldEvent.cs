@@ -133,7 +133,7 @@ public class FieldEvent : MonoBehaviour
         // rewardType, 4 rewardNum, 5 eventList, 6 objID, 7 needTime. Every index read below
         // depends on that order.
         this.eventInfo = this.dataSet.readXML_enabled(this.dataSet.fieldEventListXML,
-            "num," + (object) this.eventNum + ",type,obj,needHp,rewardType,rewardNum,eventList,objID,needTime");
+            "num," + this.eventNum + ",type,obj,needHp,rewardType,rewardNum,eventList,objID,needTime");
         this.warriorID = this.eventInfo[6];
         this.warriorLocation = this.eventInfo[1];
         this.needTime = int.Parse(this.eventInfo[7]);
@@ -218,22 +218,22 @@ public class FieldEvent : MonoBehaviour
 
         this.needHp = float.Parse(this.eventInfo[2]);
         this.rewardType = this.eventInfo[3];
-        string[] strArray = this.eventInfo[4].Split(',');
+        string[] rewards = this.eventInfo[4].Split(',');
         // The reward text is either "g,<amount>", which gives that amount, or a comma list, from
         // which one entry is picked at random when the event is set up. Example: "a,b,c" gives one
         // of the three.
-        if (strArray[0] == "g")
+        if (rewards[0] == "g")
         {
-            this.rewardNum = strArray[1];
+            this.rewardNum = rewards[1];
         }
-        else if (strArray.Length > 0)
+        else if (rewards.Length > 0)
         {
-            int index = Random.Range(0, strArray.Length);
-            this.rewardNum = strArray[index];
+            int index = Random.Range(0, rewards.Length);
+            this.rewardNum = rewards[index];
         }
         else
         {
-            this.rewardNum = strArray[0];
+            this.rewardNum = rewards[0];
         }
 
         // Both turn counters start from the two agilities, so the first turn check compares player
@@ -282,9 +282,7 @@ public class FieldEvent : MonoBehaviour
                         // a talk is run, and only then is skip mode cleared.
                         for (int index = 0; index < 50 && this.step < this.myEvent.Length; ++index)
                         {
-                            string[] strArray = this.myEvent[this.step].Split('>');
-                            string str = strArray[0];
-                            if (str == "talk")
+                            if (this.myEvent[this.step].Split('>')[0] == "talk")
                             {
                                 ++this.step;
                             }
@@ -429,9 +427,7 @@ public class FieldEvent : MonoBehaviour
     {
         if (this.touchLock)
             return;
-        string[] strArray = this.myEvent[this.step].Split('>');
-        string str = strArray[0];
-        if (str.Contains("addComponent"))
+        if (this.myEvent[this.step].Split('>')[0].Contains("addComponent"))
             return;
         this.skipTalkChecking = true;
     }
@@ -517,23 +513,22 @@ public class FieldEvent : MonoBehaviour
         else
         {
             float p = this.nowMagicPower;
-            bool flag = false;
+            bool critical = false;
             // A critical spell has a 50% chance of doubling its power, or tripling it with the
             // second flag, floored. Example: 7 becomes 14 or 21.
             if (this.magicCritical)
             {
-                int num = Random.Range(0, 100);
-                if (num < 50)
+                if (Random.Range(0, 100) < 50)
                 {
                     if (!this.magicCritical2)
                         p = Mathf.Floor(p*2f);
                     else
                         p = Mathf.Floor(p*3f);
-                    flag = true;
+                    critical = true;
                 }
             }
 
-            if (flag)
+            if (critical)
                 this.warrior.criMessage = true;
             this.warrior.GetAttackType(this.nowMagicType);
             this.warrior.damageType = "magic";
@@ -959,8 +954,8 @@ public class FieldEvent : MonoBehaviour
 
         // The first token of a spell slot is its element. "c6" and "c7" pull the camera out to
         // 1.5, except for large targets.
-        string str = this.dataSet.magicSlot[this.nowMagicNum].Split(',')[0].Split('_')[0];
-        if (str.Contains("c6") || str.Contains("c7"))
+        string element = this.dataSet.magicSlot[this.nowMagicNum].Split(',')[0].Split('_')[0];
+        if (element.Contains("c6") || element.Contains("c7"))
         {
             if (!this.bigObj)
                 this.magicCameraOut = true;
@@ -1013,9 +1008,9 @@ public class FieldEvent : MonoBehaviour
     {
         this.touchLock = true;
         this.playCenter.nowEventPoint = gameObject;
-        string[] strArray = this.myEvent[eNum].Split('>');
-        string str = strArray[0];
-        this.nowActionName = str;
+        string[] command = this.myEvent[eNum].Split('>');
+        string action = command[0];
+        this.nowActionName = action;
         // Step 0 stops the player's navigation where the player stands.
         if (eNum == 0)
         {
@@ -1025,7 +1020,7 @@ public class FieldEvent : MonoBehaviour
 
         if (!this.playCenter.battleMode)
         {
-            switch (str)
+            switch (action)
             {
                 case "lookPlayer":
                     this.reloadIniAngle = this.obj.transform.rotation.eulerAngles.y;
@@ -1036,9 +1031,9 @@ public class FieldEvent : MonoBehaviour
                 case "checkSkipSwitch":
                     // DoNextEvent also adds one, so "checkSkipSwitch>s>n" jumps past n steps when
                     // switch s is on.
-                    if (this.dataSet.switchList[int.Parse(strArray[1])])
+                    if (this.dataSet.switchList[int.Parse(command[1])])
                     {
-                        this.step += int.Parse(strArray[2]);
+                        this.step += int.Parse(command[2]);
                         this.DoNextEvent();
                     }
                     else
@@ -1047,11 +1042,11 @@ public class FieldEvent : MonoBehaviour
                     }
                     break;
                 case "addWorldTime":
-                    this.dataSet.AddWorldTime(int.Parse(strArray[1]));
+                    this.dataSet.AddWorldTime(int.Parse(command[1]));
                     this.DoNextEvent();
                     break;
                 case "agentMove":
-                    this.playerObj.GetComponent<NavMeshAgent>().destination = GameObject.Find(strArray[1]).transform.position;
+                    this.playerObj.GetComponent<NavMeshAgent>().destination = GameObject.Find(command[1]).transform.position;
                     this.DoNextEvent();
                     break;
                 case "plusBattleCount":
@@ -1065,35 +1060,35 @@ public class FieldEvent : MonoBehaviour
                     // The scaling count is capped at 20. Example: 12 battles give +240 max HP, +12
                     // agility, +60 power, +24 defence, and +600 gold if the reward is gold. HP is
                     // refilled to the new max.
-                    int num = this.dataSet.battleCountNearHome;
-                    if (num > 19)
-                        num = 20;
-                    this.obj.GetComponent<Warrior>().maxHp += 20*num;
+                    int nearHomeBattles = this.dataSet.battleCountNearHome;
+                    if (nearHomeBattles > 19)
+                        nearHomeBattles = 20;
+                    this.obj.GetComponent<Warrior>().maxHp += 20*nearHomeBattles;
                     this.obj.GetComponent<Warrior>().hp = this.obj.GetComponent<Warrior>().maxHp;
-                    this.obj.GetComponent<Warrior>().agility += num;
-                    this.obj.GetComponent<Warrior>().power += 5*num;
-                    this.obj.GetComponent<Warrior>().def += 2*num;
+                    this.obj.GetComponent<Warrior>().agility += nearHomeBattles;
+                    this.obj.GetComponent<Warrior>().power += 5*nearHomeBattles;
+                    this.obj.GetComponent<Warrior>().def += 2*nearHomeBattles;
                     if (this.rewardType == "gold")
-                        this.rewardNum = (int.Parse(this.rewardNum) + 50*num).ToString();
+                        this.rewardNum = (int.Parse(this.rewardNum) + 50*nearHomeBattles).ToString();
                     this.DoNextEvent();
                     break;
                 case "cameraToObj":
-                    this.CameraToObj(GameObject.Find(strArray[1]).gameObject);
+                    this.CameraToObj(GameObject.Find(command[1]).gameObject);
                     break;
                 case "noAttack":
                     this.noAttack = true;
                     this.DoNextEvent();
                     break;
                 case "fameInfo":
-                    int val = int.Parse(strArray[1]);
-                    if (val > 0)
-                        this.playCenter.ShowInfoPopWindow_r(59, "#power", val.ToString());
+                    int fame = int.Parse(command[1]);
+                    if (fame > 0)
+                        this.playCenter.ShowInfoPopWindow_r(59, "#power", fame.ToString());
                     else
-                        this.playCenter.ShowInfoPopWindow_r(60, "#power", val.ToString());
+                        this.playCenter.ShowInfoPopWindow_r(60, "#power", fame.ToString());
                     this.DoNextEvent();
                     break;
                 case "addHistory":
-                    if (this.dataSet.AddHistory(strArray[1]))
+                    if (this.dataSet.AddHistory(command[1]))
                         GameObject.Find("button_history/historyNewText").GetComponent<Text>().enabled = true;
                     this.DoNextEvent();
                     break;
@@ -1108,12 +1103,12 @@ public class FieldEvent : MonoBehaviour
                     this.DoNextEvent();
                     break;
                 case "animationSpeed":
-                    this.playerObj.GetComponent<Animator>().speed = float.Parse(strArray[1]);
+                    this.playerObj.GetComponent<Animator>().speed = float.Parse(command[1]);
                     this.DoNextEvent();
                     break;
                 case "destroyTarget":
-                    if (GameObject.Find(strArray[1]))
-                        Object.Destroy(GameObject.Find(strArray[1]).gameObject);
+                    if (GameObject.Find(command[1]))
+                        Object.Destroy(GameObject.Find(command[1]).gameObject);
                     this.DoNextEvent();
                     break;
                 case "setHP1":
@@ -1137,7 +1132,7 @@ public class FieldEvent : MonoBehaviour
                     this.DoNextEvent();
                     break;
                 case "setWorolEventStep":
-                    GameObject.Find("DataSet").GetComponent<WorldEvent>().nowEventStep = int.Parse(strArray[1]);
+                    GameObject.Find("DataSet").GetComponent<WorldEvent>().nowEventStep = int.Parse(command[1]);
                     this.DoNextEvent();
                     break;
                 case "worldEventCheck":
@@ -1150,7 +1145,7 @@ public class FieldEvent : MonoBehaviour
                     ++this.dataSet.battleTimesWithWarrior;
                     // Below the required count the event ends quietly and the fame check is not
                     // reached. The count is kept for the next visit.
-                    if (this.dataSet.battleTimesWithWarrior >= int.Parse(strArray[1]))
+                    if (this.dataSet.battleTimesWithWarrior >= int.Parse(command[1]))
                     {
                         this.dataSet.battleTimesWithWarrior = 0;
                         --this.dataSet.fame;
@@ -1172,7 +1167,7 @@ public class FieldEvent : MonoBehaviour
                     Object.Destroy(this.gameObject);
                     break;
                 case "musicConstant":
-                    if (strArray[1] == "true")
+                    if (command[1] == "true")
                     {
                         this.musicConstant = true;
                     }
@@ -1184,7 +1179,7 @@ public class FieldEvent : MonoBehaviour
                     this.DoNextEvent();
                     break;
                 case "lookLock":
-                    if (strArray[1] == "true")
+                    if (command[1] == "true")
                     {
                         this.lookLock = true;
                     }
@@ -1197,20 +1192,20 @@ public class FieldEvent : MonoBehaviour
                     this.DoNextEvent();
                     break;
                 case "checkItem":
-                    bool flag = true;
-                    string[] strArray2 = strArray[1].Split(',');
-                    for (int index = 0; index < strArray2.Length; ++index)
+                    bool hasAllItems = true;
+                    string[] needItems = command[1].Split(',');
+                    for (int index = 0; index < needItems.Length; ++index)
                     {
-                        if (this.dataSet.CountBagItem(strArray2[index]) == 0)
+                        if (this.dataSet.CountBagItem(needItems[index]) == 0)
                         {
-                            flag = false;
+                            hasAllItems = false;
                             break;
                         }
                     }
 
-                    if (!flag)
+                    if (!hasAllItems)
                     {
-                        this.playCenter.ShowTalkWindow(this.dataSet.fieldEventTalk_txt[int.Parse(strArray[3])], strArray[2]);
+                        this.playCenter.ShowTalkWindow(this.dataSet.fieldEventTalk_txt[int.Parse(command[3])], command[2]);
                         // settingOff makes the later Reload clear setting, so SetStart rebuilds
                         // the point after the failed item check.
                         this.settingOff = true;
@@ -1218,9 +1213,9 @@ public class FieldEvent : MonoBehaviour
                     }
                     else
                     {
-                        for (int index = 0; index < strArray2.Length; ++index)
+                        for (int index = 0; index < needItems.Length; ++index)
                         {
-                            this.dataSet.RemoveBagItem(strArray2[index], 1);
+                            this.dataSet.RemoveBagItem(needItems[index], 1);
                         }
 
                         this.DoNextEvent();
@@ -1242,19 +1237,19 @@ public class FieldEvent : MonoBehaviour
                     this.dataSet.AddFieldTime(this.needTime);
                     if (this.GetComponent<Setting_wayPoint_multi>())
                     {
-                        Setting_wayPoint_multi component = this.GetComponent<Setting_wayPoint_multi>();
-                        if (component.switchNum.Length > 0)
+                        Setting_wayPoint_multi wayPointMulti = this.GetComponent<Setting_wayPoint_multi>();
+                        if (wayPointMulti.switchNum.Length > 0)
                         {
                             // Switches are checked from the last entry backwards, so the last
                             // listed switch that is on wins. Example: with entries for switches 3
                             // and 7 both on, the event paired with 7 is used.
-                            for (int index = 0; index < component.switchNum.Length; ++index)
+                            for (int index = 0; index < wayPointMulti.switchNum.Length; ++index)
                             {
                                 if (this.dataSet.switchList[
-                                    component.switchNum[component.switchNum.Length - index - 1]])
+                                    wayPointMulti.switchNum[wayPointMulti.switchNum.Length - index - 1]])
                                 {
                                     this.GetComponent<FieldEvent>().eventNum =
-                                        component.switchEventNum[component.switchNum.Length - index - 1];
+                                        wayPointMulti.switchEventNum[wayPointMulti.switchNum.Length - index - 1];
                                     break;
                                 }
                             }
@@ -1272,13 +1267,13 @@ public class FieldEvent : MonoBehaviour
                         this.myEvent[0] = this.signString;
                     break;
                 case "merchantTime":
-                    this.dataSet.merchantTimeList[int.Parse(strArray[1])] = int.Parse(strArray[2]);
+                    this.dataSet.merchantTimeList[int.Parse(command[1])] = int.Parse(command[2]);
                     this.DoNextEvent();
                     break;
                 case "createMerchantPopPanel":
                     this.playCenter.CreateWindow("merchantPopPanel");
                     GameObject.Find("merchantPopPanel").GetComponent<MerchantPopPanel>().merchantNum =
-                        int.Parse(strArray[1]);
+                        int.Parse(command[1]);
                     GameObject.Find("merchantPopPanel").GetComponent<MerchantPopPanel>().mother = this.gameObject;
                     if (this.dataSet.switchList[180])
                         GameObject.Find("merchantPopPanel").GetComponent<MerchantPopPanel>().afterEnding = true;
@@ -1288,10 +1283,10 @@ public class FieldEvent : MonoBehaviour
                     GameObject obj = (GameObject) null;
                     // "nowObj" targets the event point itself. A missing named object is skipped,
                     // and the script still advances.
-                    if (strArray[1] != "nowObj")
+                    if (command[1] != "nowObj")
                     {
-                        if (GameObject.Find(strArray[1]))
-                            obj = GameObject.Find(strArray[1]);
+                        if (GameObject.Find(command[1]))
+                            obj = GameObject.Find(command[1]);
                     }
                     else
                     {
@@ -1302,23 +1297,23 @@ public class FieldEvent : MonoBehaviour
                     {
                         // The legacy Animation component is tried before Animator.
                         if (obj.GetComponent<Animation>())
-                            obj.GetComponent<Animation>().Play(strArray[2]);
+                            obj.GetComponent<Animation>().Play(command[2]);
                         else if (obj.GetComponent<Animator>())
-                            obj.GetComponent<Animator>().Play(strArray[2]);
+                            obj.GetComponent<Animator>().Play(command[2]);
                     }
 
                     this.DoNextEvent();
                     break;
                 case "sound":
-                    this.dataSet.PlaySound(strArray[1]);
+                    this.dataSet.PlaySound(command[1]);
                     this.DoNextEvent();
                     break;
                 case "runawayAfterTurn":
-                    this.runawayTurn = int.Parse(strArray[1]);
+                    this.runawayTurn = int.Parse(command[1]);
                     this.DoNextEvent();
                     break;
                 case "bgm":
-                    this.PlayBGM(strArray[1]);
+                    this.PlayBGM(command[1]);
                     this.DoNextEvent();
                     break;
                 case "battle":
@@ -1328,10 +1323,10 @@ public class FieldEvent : MonoBehaviour
                     this.playCenter.ShowBattleWindow();
                     // Low condition speeds up the battle start effect. Example: condition 5 gives
                     // (20-5)×0.01=0.15, and condition 20 or more gives 0.
-                    float num2 = (20f - this.dataSet.condition)*0.01f;
-                    if (num2 < 0f)
-                        num2 = 0.0f;
-                    this.player.conditionEffect = num2;
+                    float conditionEffect = (20f - this.dataSet.condition)*0.01f;
+                    if (conditionEffect < 0f)
+                        conditionEffect = 0.0f;
+                    this.player.conditionEffect = conditionEffect;
                     this.player.patAgilityEffect = 0.0f;
                     this.player.BattleStart();
                     this.playCenter.MakeEnemyHpBar(this.obj);
@@ -1363,19 +1358,19 @@ public class FieldEvent : MonoBehaviour
                 case "wait":
                     // "wait>t" advances after t seconds. There is no touch input during the wait,
                     // because touchLock stays set.
-                    this.Invoke("DoNextEvent", float.Parse(strArray[1]));
+                    this.Invoke("DoNextEvent", float.Parse(command[1]));
                     break;
                 case "magic":
-                    this.nowMagicNum = int.Parse(strArray[1]);
+                    this.nowMagicNum = int.Parse(command[1]);
                     this.PutMagicCircle();
                     break;
                 case "animation":
-                    this.player.Animate(strArray[1], 0.5f);
+                    this.player.Animate(command[1], 0.5f);
                     this.DoNextEvent();
                     break;
                 case "miniTalk":
-                    if (strArray[1] == "player")
-                        this.playCenter.ShowMiniTalkBox(this.playerObj, this.dataSet.fieldEventTalk_txt[int.Parse(strArray[2])]);
+                    if (command[1] == "player")
+                        this.playCenter.ShowMiniTalkBox(this.playerObj, this.dataSet.fieldEventTalk_txt[int.Parse(command[2])]);
                     // The step advances after a fixed 1.2 s, whoever the speaker is.
                     this.Invoke("DoNextEvent", 1.2f);
                     break;
@@ -1386,12 +1381,12 @@ public class FieldEvent : MonoBehaviour
                     this.CameraToTarget();
                     break;
                 case "emotion":
-                    this.playCenter.ShowEmotionPop(this.playerObj, int.Parse(strArray[1]));
+                    this.playCenter.ShowEmotionPop(this.playerObj, int.Parse(command[1]));
                     this.Invoke("DoNextEvent", 0.7f);
                     break;
                 case "talk":
                     this.playCenter.skipOK = true;
-                    this.playCenter.ShowTalkWindow(this.dataSet.fieldEventTalk_txt[int.Parse(strArray[2])], strArray[1]);
+                    this.playCenter.ShowTalkWindow(this.dataSet.fieldEventTalk_txt[int.Parse(command[2])], command[1]);
                     // A talk can be clicked past only after 0.3 s, which keeps one click from
                     // closing several talks.
                     this.Invoke("ReleaseTouch", 0.3f);
@@ -1409,7 +1404,7 @@ public class FieldEvent : MonoBehaviour
                     this.Invoke("DoNextEvent", 0.3f);
                     break;
                 case "infoPop":
-                    this.playCenter.ShowInfoPopWindow(int.Parse(strArray[1]));
+                    this.playCenter.ShowInfoPopWindow(int.Parse(command[1]));
                     this.Invoke("DoNextEvent", 1.4f);
                     break;
                 case "get":
@@ -1436,7 +1431,7 @@ public class FieldEvent : MonoBehaviour
                 case "paperText":
                     this.playCenter.CreateWindow("paperPanel");
                     // "#n" in a talk text marks a line break on paper panels.
-                    this.paperTexts = this.dataSet.fieldEventTalk_txt[int.Parse(strArray[1])].Replace("#n", "\n");
+                    this.paperTexts = this.dataSet.fieldEventTalk_txt[int.Parse(command[1])].Replace("#n", "\n");
                     this.paperText = GameObject.Find("paperText").GetComponent<Text>();
                     GameObject.Find("button_closePaperWindow").GetComponent<ButtonBasic>().targetObj = this.gameObject;
                     paperTextAnimation = true;
@@ -1448,7 +1443,7 @@ public class FieldEvent : MonoBehaviour
                     this.playCenter.CloseWindow();
                     break;
                 case "question":
-                    this.playCenter.CreateQuestionPanel(this.gameObject, strArray[1], int.Parse(strArray[2]), int.Parse(strArray[3]));
+                    this.playCenter.CreateQuestionPanel(this.gameObject, command[1], int.Parse(command[2]), int.Parse(command[3]));
                     break;
                 case "spendHp":
                     // HP equal to the cost is enough.
@@ -1464,11 +1459,11 @@ public class FieldEvent : MonoBehaviour
                     }
                     break;
                 case "switchOn":
-                    this.dataSet.switchList[int.Parse(strArray[1])] = true;
+                    this.dataSet.switchList[int.Parse(command[1])] = true;
                     this.DoNextEvent();
                     break;
                 case "switchOff":
-                    this.dataSet.switchList[int.Parse(strArray[1])] = false;
+                    this.dataSet.switchList[int.Parse(command[1])] = false;
                     this.DoNextEvent();
                     break;
                 case "checkAnimal":
@@ -1485,7 +1480,7 @@ public class FieldEvent : MonoBehaviour
                     }
                     break;
                 case "SendMessage":
-                    GameObject.Find(strArray[1]).SendMessage(strArray[2]);
+                    GameObject.Find(command[1]).SendMessage(command[2]);
                     this.DoNextEvent();
                     break;
                 case "stopUI":
@@ -1495,13 +1490,13 @@ public class FieldEvent : MonoBehaviour
                 case "addComponent":
                     this.playCenter.skipOK = true;
                     // This script name also sets the map point from the third field.
-                    if (strArray[1] == "Event_golem_fly_1")
-                        this.dataSet.mapPoint = strArray[2];
+                    if (command[1] == "Event_golem_fly_1")
+                        this.dataSet.mapPoint = command[2];
                     // "onlyTalk" reuses a single talking component: it is added once, and
                     // afterwards only the file is swapped and restarted.
-                    if (strArray[1] != "onlyTalk")
+                    if (command[1] != "onlyTalk")
                     {
-                        this.gameObject.AddComponent(strArray[1]);
+                        this.gameObject.AddComponent(command[1]);
                         break;
                     }
                     // A freshly added component receives its file after AddComponent. Its own
@@ -1509,10 +1504,10 @@ public class FieldEvent : MonoBehaviour
                     if (this.GetComponent<Event_part2_6>() == null)
                     {
                         this.gameObject.AddComponent("Event_part2_6");
-                        this.GetComponent<Event_part2_6>().talkingListFile = strArray[2];
+                        this.GetComponent<Event_part2_6>().talkingListFile = command[2];
                         break;
                     }
-                    this.GetComponent<Event_part2_6>().talkingListFile = strArray[2];
+                    this.GetComponent<Event_part2_6>().talkingListFile = command[2];
                     this.GetComponent<Event_part2_6>().SetAndStart();
                     break;
             }
@@ -1566,16 +1561,16 @@ public class FieldEvent : MonoBehaviour
         this.dataSet.AddFieldTime(this.needTime);
         if (this.GetComponent<Setting_wayPoint_multi>())
         {
-            Setting_wayPoint_multi component = this.GetComponent<Setting_wayPoint_multi>();
-            if (component.switchNum.Length > 0)
+            Setting_wayPoint_multi wayPointMulti = this.GetComponent<Setting_wayPoint_multi>();
+            if (wayPointMulti.switchNum.Length > 0)
             {
-                for (int index = 0; index < component.switchNum.Length; ++index)
+                for (int index = 0; index < wayPointMulti.switchNum.Length; ++index)
                 {
                     if (this.dataSet.switchList[
-                        component.switchNum[component.switchNum.Length - index - 1]])
+                        wayPointMulti.switchNum[wayPointMulti.switchNum.Length - index - 1]])
                     {
                         this.GetComponent<FieldEvent>().eventNum =
-                            component.switchEventNum[component.switchNum.Length - index - 1];
+                            wayPointMulti.switchEventNum[wayPointMulti.switchNum.Length - index - 1];
                         break;
                     }
                 }
@@ -1682,8 +1677,8 @@ public class FieldEvent : MonoBehaviour
             this.obj.transform.LookAt(this.playerObj.transform.position);
         // Pans by the horizontal offset from player to target, keeping height and angle. Example:
         // a target 2 units east of the player pans the camera 2 east.
-        Vector3 vector3 = this.obj.transform.position - this.playerObj.transform.position;
-        this.cameraDestination = this.mainCamera.transform.position + new Vector3(vector3.x, 0.0f, vector3.z);
+        Vector3 offset = this.obj.transform.position - this.playerObj.transform.position;
+        this.cameraDestination = this.mainCamera.transform.position + new Vector3(offset.x, 0.0f, offset.z);
     }
 
     /// <summary>
@@ -1867,9 +1862,8 @@ public class FieldEvent : MonoBehaviour
             string text = this.dataSet.nowAnimal;
             List<string> stringList = this.dataSet.readXML(this.dataSet.warriorListXML,
                 "id," + text + ",name_" + this.dataSet.language + ",explain_" + this.dataSet.language);
-            string str1 = stringList[0];
             GameObject parentP = this.playCenter.panelList[this.playCenter.panelList.Count - 1];
-            parentP.transform.Find("patInfoPanel_sub/nameText").GetComponent<Text>().text = str1;
+            parentP.transform.Find("patInfoPanel_sub/nameText").GetComponent<Text>().text = stringList[0];
             parentP.transform.Find("patInfoPanel_sub/infoText").GetComponent<Text>().text = stringList[1];
             parentP.transform.Find("patInfoPanel_sub/button_yes").GetComponent<ButtonBasic>().targetObj = this.gameObject;
             parentP.transform.Find("patInfoPanel_sub/button_yes/Text").GetComponent<SimpleUIText>().enabled = false;
