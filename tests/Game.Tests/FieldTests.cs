@@ -1,4 +1,4 @@
-// The field (issues 7 and 8): event points and their step lists, story scenes, the hero and enemies in battle,
+// The field: event points and their step lists, story scenes, the hero and enemies in battle,
 // doorways and switch zones, through the scripts as a field scene joins them.
 using System;
 using System.Collections.Generic;

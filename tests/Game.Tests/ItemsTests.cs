@@ -1,4 +1,4 @@
-// Issue 6: the bag, item, training and magic-pattern panels.
+// The bag, item, training and magic-pattern panels.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// Issue 14: one test for each job of the game that had none (item making, merchant, field moves, pets, camp and
+// One test for each job of the game (item making, merchant, field moves, pets, camp and
 // going home, pause and sound, character info, credits), through the scripts as their scenes join them.
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
-// Issue 5: the failed-event check in the room; the diary load, its delete prompt and the sign-in prompt in a field scene;
+// The failed-event check in the room; the diary load, its delete prompt and the sign-in prompt in a field scene;
 // the prologue and ending panels on a narrow screen; the quiz opened from the ending list.
-// Issue 12: on the shipped data, the prologue's lines, the text of an ending picked from the game, the ending quiz.
+// On the shipped data, the prologue's lines, the text of an ending picked from the game, the ending quiz.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Issue 12, items 2 to 5: the magic books the room gives, a warrior point of the field event table, and the
+// The magic books the room gives, a warrior point of the field event table, and the
 // first field visit of the event script, through the scripts as their scenes join them, on the shipped data.
 using System;
 using System.Linq;
