@@ -512,7 +512,7 @@ public class FieldEvent : MonoBehaviour
         }
         else
         {
-            float p = this.nowMagicPower;
+            float power = this.nowMagicPower;
             bool critical = false;
             // A critical spell has a 50% chance of doubling its power, or tripling it with the
             // second flag, floored. Example: 7 becomes 14 or 21.
@@ -521,9 +521,9 @@ public class FieldEvent : MonoBehaviour
                 if (Random.Range(0, 100) < 50)
                 {
                     if (!this.magicCritical2)
-                        p = Mathf.Floor(p*2f);
+                        power = Mathf.Floor(power*2f);
                     else
-                        p = Mathf.Floor(p*3f);
+                        power = Mathf.Floor(power*3f);
                     critical = true;
                 }
             }
@@ -532,7 +532,7 @@ public class FieldEvent : MonoBehaviour
                 this.warrior.criMessage = true;
             this.warrior.GetAttackType(this.nowMagicType);
             this.warrior.damageType = "magic";
-            this.warrior.GetDamage(p);
+            this.warrior.GetDamage(power);
             // The next turn is decided 3 s later, leaving time for the hit and HP bar animations.
             this.Invoke("TurnOperateBattle", 3f);
         }
@@ -1280,7 +1280,7 @@ public class FieldEvent : MonoBehaviour
                     this.waitingPanelClosing = true;
                     break;
                 case "animate":
-                    GameObject obj = (GameObject) null;
+                    GameObject obj = null;
                     // "nowObj" targets the event point itself. A missing named object is skipped,
                     // and the script still advances.
                     if (command[1] != "nowObj")
@@ -1859,19 +1859,19 @@ public class FieldEvent : MonoBehaviour
         if (this.dataSet.nowAnimal.Length > 0)
         {
             this.playCenter.CreateWindow("patInfoPanel");
-            string text = this.dataSet.nowAnimal;
-            List<string> stringList = this.dataSet.readXML(this.dataSet.warriorListXML,
-                "id," + text + ",name_" + this.dataSet.language + ",explain_" + this.dataSet.language);
+            string animalID = this.dataSet.nowAnimal;
+            List<string> animalInfo = this.dataSet.readXML(this.dataSet.warriorListXML,
+                "id," + animalID + ",name_" + this.dataSet.language + ",explain_" + this.dataSet.language);
             GameObject parentP = this.playCenter.panelList[this.playCenter.panelList.Count - 1];
-            parentP.transform.Find("patInfoPanel_sub/nameText").GetComponent<Text>().text = stringList[0];
-            parentP.transform.Find("patInfoPanel_sub/infoText").GetComponent<Text>().text = stringList[1];
+            parentP.transform.Find("patInfoPanel_sub/nameText").GetComponent<Text>().text = animalInfo[0];
+            parentP.transform.Find("patInfoPanel_sub/infoText").GetComponent<Text>().text = animalInfo[1];
             parentP.transform.Find("patInfoPanel_sub/button_yes").GetComponent<ButtonBasic>().targetObj = this.gameObject;
             parentP.transform.Find("patInfoPanel_sub/button_yes/Text").GetComponent<SimpleUIText>().enabled = false;
             parentP.transform.Find("patInfoPanel_sub/button_yes/Text").GetComponent<Text>().text = this.dataSet.GetUIText(32);
             parentP.transform.Find("patInfoPanel_sub/button_yes").GetComponent<ButtonBasic>().functionName = "UsePat";
             parentP.transform.Find("patInfoPanel_sub/button_no").GetComponent<ButtonBasic>().targetObj = this.gameObject;
             parentP.transform.Find("patInfoPanel_sub/patImage").GetComponent<Image>().sprite =
-                Resources.Load("Illust/pat_" + text, typeof (Sprite)) as Sprite;
+                Resources.Load("Illust/pat_" + animalID, typeof (Sprite)) as Sprite;
             // A companion that cannot fight has the confirm button disabled, but the info is still
             // shown.
             if (!this.player.animal.GetComponent<Warrior>().usingBattle)
