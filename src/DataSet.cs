@@ -646,7 +646,7 @@ public partial class DataSet : MonoBehaviour {
 	/// later instance finds that object and destroys itself.
 	/// </summary>
 	void Awake () {
-		screenRate = float.Parse(Screen.width.ToString())/float.Parse(Screen.height.ToString());
+		screenRate = (float)Screen.width/Screen.height;
 		
 		for(int i=0;i<5;i++){
 			equipList.Add("none");

@@ -52,7 +52,7 @@ public class EndingPlan : MonoBehaviour {
     void Start () {
         roomCenter = GameObject.Find("RoomCenter").GetComponent<RoomCenter>();
         // Width over height; a 4:3 screen gives about 1.33, below 1.4, so the plan shrinks to 80%.
-        float ratio = float.Parse(Screen.width.ToString()) / float.Parse(Screen.height.ToString());
+        float ratio = (float)Screen.width / Screen.height;
         if (ratio < 1.4f) transform.localScale *= 0.8f;
         float height = 25f;
         RectTransform textRect = GameObject.Find("TextPanel").GetComponent<RectTransform>();

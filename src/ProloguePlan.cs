@@ -33,9 +33,9 @@ public class ProloguePlan : MonoBehaviour {
 		float pixel = 25;
 		RectTransform rect1 = GameObject.Find("TextPanel").GetComponent<RectTransform>();
 		// Scale follows screen height: at 800 pixels, 800/25/16 gives 2.
-		rect1.localScale = rect1.localScale * (float)(Screen.height/pixel/16);
+		rect1.localScale = rect1.localScale * (Screen.height/pixel/16);
 		RectTransform rect2 = GameObject.Find("CenterPanel").GetComponent<RectTransform>();
-		rect2.localScale = rect2.localScale * (float)(Screen.height/pixel/16);
+		rect2.localScale = rect2.localScale * (Screen.height/pixel/16);
 
         startButton =GameObject.Find ("button_start").gameObject;
 		iniStartButtonPos = startButton.transform.position;
@@ -135,7 +135,7 @@ public class ProloguePlan : MonoBehaviour {
 						}
 						if(prologueText [step][wordStep] == '%'){
 						// '%' followed by a digit adds a speed burst of ten times that digit.
-						addUpSpeed= (float)int.Parse(prologueText [step][wordStep+1].ToString())*10f;
+						addUpSpeed= int.Parse(prologueText [step][wordStep+1].ToString())*10f;
 							wordStep+=2;
 						}
 							if (prologueText [step][wordStep] != '#') {

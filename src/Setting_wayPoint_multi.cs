@@ -164,7 +164,7 @@ public class Setting_wayPoint_multi : MonoBehaviour {
 					// A percent of 0 falls back to 70, so a zero chance cannot be set; 30 means
 					// percent 0 to 29 places the event, 30 in 100.
 					if (solidRandomEventPercent != 0) {
-						ePercent = (float)solidRandomEventPercent;
+						ePercent = solidRandomEventPercent;
 					} else {
 						ePercent = 70.0f;
 					}

@@ -939,7 +939,7 @@ public class Warrior : MonoBehaviour {
 				// sleepRate 100–299 scales spellPoint by 1.00–2.99; on the other side's turn it is
 				// 0.20–1.99 and floored.
 				int sleepRate = Random.Range (100, 300);
-				myPower=dataSet.spellPoint*((float)sleepRate*0.01f);			
+				myPower=dataSet.spellPoint*(sleepRate*0.01f);			
 				Attack();
 				act=true;			
 				break;
@@ -963,7 +963,7 @@ public class Warrior : MonoBehaviour {
 			switch (myID) {
 			case "warrior_47":
 				int sleepRate = Random.Range (20, 200);
-				myPower = Mathf.Floor(dataSet.spellPoint * ((float)sleepRate * 0.01f));			
+				myPower = Mathf.Floor(dataSet.spellPoint * (sleepRate * 0.01f));			
 				Attack ();
 				act = true;			
 				break;
