@@ -64,6 +64,16 @@ public class FieldTests : Play {
 		return w;
 	}
 
+	// An enemy with this much HP and the HP bar its damage fills, at a point whose hits shake the camera.
+	Warrior EnemyWithHpBar(float hp) {
+		FieldEvent point = Point();
+		SetField(point, "mainCamera", GameObject.Find("mainCamera"));
+		Warrior w = Enemy(point);
+		w.hp = w.maxHp = hp;
+		w.hpBar = Obj("enemyHpBar/Panel/hpBar", typeof(Slider)).transform.root.gameObject; Obj("enemyHpBar/Panel/hpText", typeof(Text));
+		return w;
+	}
+
 	static void Click() { Input.SetMouseButton(0, true); Engine.Frame(); Input.SetMouseButton(0, false); Engine.Frame(); }
 
 	[Fact]
@@ -226,11 +236,7 @@ public class FieldTests : Play {
 
 	[Fact]
 	public void TheHerosDashAttackLandsItsHitOnTheWarrior() {
-		FieldEvent point = Point();
-		SetField(point, "mainCamera", GameObject.Find("mainCamera"));   // the hit shakes it
-		Warrior w = Enemy(point);
-		w.hp = w.maxHp = 100;
-		w.hpBar = Obj("enemyHpBar/Panel/hpBar", typeof(Slider)).transform.root.gameObject; Obj("enemyHpBar/Panel/hpText", typeof(Text));
+		Warrior w = EnemyWithHpBar(100);
 		hero.iniDashDist = 20;   // as the battle start sets it: four times the gap
 		hero.eventing = true; hero.enabled = true;   // in battle
 		hero.attackMotion(w.gameObject);   // as the point's DoAttack calls it; the dash runs in the hero's Update
@@ -241,13 +247,9 @@ public class FieldTests : Play {
 
 	[Fact]
 	public void ACompanionsHitLetsTheTurnEndWhenTheHerosSpellLandsAfterIt() {
-		FieldEvent point = Point();
-		SetField(point, "mainCamera", GameObject.Find("mainCamera"));   // the hit shakes it
-		Warrior enemy = Enemy(point);
-		enemy.hp = enemy.maxHp = 1000;
-		enemy.hpBar = Obj("enemyHpBar/Panel/hpBar", typeof(Slider)).transform.root.gameObject; Obj("enemyHpBar/Panel/hpText", typeof(Text));
+		Warrior enemy = EnemyWithHpBar(1000);
 		Warrior companion = new GameObject("warrior_52").AddComponent<Warrior>(); companion.enabled = false;
-		SetField(companion, "dataSet", ds); SetField(companion, "targetWarrior", enemy.gameObject); companion.motherPoint = point;
+		SetField(companion, "dataSet", ds); SetField(companion, "targetWarrior", enemy.gameObject); companion.motherPoint = enemy.motherPoint;
 		SetField(companion, "myPower", 100f); enemy.registeredDamage3 = 100;   // as its CheckTurn arms a punch
 		enemy.registeredDamage = 30;   // the hero's spell on its way
 		companion.SendMessage("AttackShake");
