@@ -203,7 +203,7 @@ public partial class DataSet : MonoBehaviour {
 		
 		nowHp = 50; // 체력
 		nowMp = 40; // 마법
-		myGold = 25252525;
+		myGold = 0;
 		
 		maxHP = 50;        //최대체력
 		maxMP = 40;        //최대마나

@@ -17,6 +17,7 @@ public class CoreTests : Play {
 		Assert.Equal(300, dataSet.switchList.Count);
 		Assert.Equal(new[] { 0 }, Enumerable.Range(0, 300).Where(i => dataSet.switchList[i]));
 		Assert.Equal(Enumerable.Repeat("none", 5), dataSet.equipList);
+		Assert.Equal(0, dataSet.myGold);
 		Assert.Equal(3, dataSet.merchantTimeList.Count);
 		WorldEvent worldEvent = dataSet.GetComponent<WorldEvent>();
 		Assert.Equal(0, worldEvent.nowEventStep);
