@@ -176,9 +176,9 @@ public class MercahntPanel : MonoBehaviour {
 				int saleItemCount=0;
 				for(int i=0;i<dataSet.fieldBag.Count;i++)
 				{
-					// Only bag entries whose prefix equals nowSaleItemID are counted, so a
-					// suffixed sale id counts zero and the count cannot be raised.
-					if(dataSet.fieldBag[i].Split("_"[0])[0]==nowSaleItemID){saleItemCount+=1;}
+					// Bag entries are counted by the id before '_', as RemoveBagItem removes them, so a
+					// suffixed entry from the house counts with the plain ones.
+					if(dataSet.fieldBag[i].Split("_"[0])[0]==nowSaleItemID.Split("_"[0])[0]){saleItemCount+=1;}
 				}
 				
 				if(buyCount==saleItemCount)
