@@ -629,6 +629,12 @@ public class Player_play : MonoBehaviour {
 		
 		animalMode=true;
 
+		// The previous animal's bonuses are cleared before the new one's are set.
+		animalUpDef=0;
+		animalAttackEffect=0f;
+		animalUpSpellPoint=0;
+		patAgilityEffect2=0;
+
 		//この属性に合わせてスキル修正あり
 		switch(id){
 		case "warrior_0":
@@ -702,6 +708,8 @@ public class Player_play : MonoBehaviour {
 			runSpeed=iniRunSpeed;
 			attackPoint=iniAttackPoint;
 			animalUpDef=0;
+			animalUpSpellPoint=0;
+			patAgilityEffect2=0;
 			agility=iniAgility;
 
 			animal.transform.SetParent(null);

@@ -159,14 +159,18 @@ public class JobsTests : Play {
 		Assert.Equal("warrior_7", ds.nowAnimal);
 		Assert.InRange(pc.player.animal.transform.position.z, 3.5f, 5f);
 
+		Prefab("Play/Warrior/warrior_51", typeof(Animation));   // a pet with defence and attack bonuses, changed without getting off
+		pc.player.SetNewAnimal("warrior_51");
 		Prefab("Play/Warrior/warrior_49", typeof(Animation), "ridingPoint");   // the table's mount carries the hero
 		pc.player.SetNewAnimal("warrior_49");
 		Engine.Frame();
+		Assert.Equal(0f, pc.player.animalUpDef + pc.player.animalAttackEffect);
 		Assert.True(pc.player.ridingMode);
 		Assert.Same(pc.player.transform, pc.player.animal.transform.parent);
 		Assert.Equal("riding", pc.player.GetComponent<Animator>().state);
 		pc.player.SetOffAnimal();
 		Assert.False(pc.player.ridingMode);
+		Assert.Equal(0f, pc.player.patAgilityEffect2);   // the mount's agility bonus goes with it
 		Assert.Null(GameObject.Find("myAnimal").transform.parent);
 
 		ds.myAnimals.Add("warrior_3");
