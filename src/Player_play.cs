@@ -787,20 +787,20 @@ public class Player_play : MonoBehaviour {
 		agent.speed=runSpeed;
 		
 		// In auto play the reached waypoint is dropped and a random remaining one picked. A
-		// destroyed entry is dropped and the pick is made once more.
+		// destroyed entry is dropped and the pick is made again; with none left no destination is set.
 		if(playCenter.autoPlay){//自動歩行時に動的に目的地を指定
 			agent.speed=runSpeed;
 			wayPointList.RemoveAt(nowDestNum);
 			
 			nowDestNum=Random.Range(0,wayPointList.Count);
 			
-			if(wayPointList[nowDestNum]){
-			
-				agent.destination=wayPointList[nowDestNum].transform.position;
-			}else{
+			while(wayPointList.Count>0&&!wayPointList[nowDestNum]){
 			
 				wayPointList.RemoveAt(nowDestNum);
 				nowDestNum=Random.Range(0,wayPointList.Count);
+			}
+			if(wayPointList.Count>0){
+			
 				agent.destination=wayPointList[nowDestNum].transform.position;
 			}
 		}
