@@ -173,13 +173,9 @@ public class MercahntPanel : MonoBehaviour {
 			}
 			else
 			{
-				int saleItemCount=0;
-				for(int i=0;i<dataSet.fieldBag.Count;i++)
-				{
-					// Bag entries are counted by the id before '_', as RemoveBagItem removes them, so a
-					// suffixed entry from the house counts with the plain ones.
-					if(dataSet.fieldBag[i].Split("_"[0])[0]==nowSaleItemID.Split("_"[0])[0]){saleItemCount+=1;}
-				}
+				// Bag entries are counted by the id before '_', as RemoveBagItem removes them, so a
+				// suffixed entry from the house counts with the plain ones.
+				int saleItemCount=dataSet.CountBagItem(nowSaleItemID);
 				
 				if(buyCount==saleItemCount)
 				{
